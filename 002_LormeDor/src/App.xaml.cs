@@ -1,0 +1,88 @@
+using LormeDor.Views;
+using LormeDor.Views.Auth.SignUp;
+using LormeDor.Views.Notifications;
+using LormeDor.Views.Profile;
+using LormeDor.Views.Settings;
+using LormeDor.Views.Shifts;
+using LormeDor.Views.Timesheets;
+using Microsoft.Maui.Controls;
+using IxdeDor.Core.Models;
+using System.Globalization;
+using static IxdeDor.Core.Constants;
+
+namespace LormeDor;
+
+public partial class App : Application
+{
+
+    /// <summary>
+    /// Set once in the constructor; static members elsewhere can reach registered services through
+    /// it only after App has been built.
+    /// </summary>
+    public static IServiceProvider Services;
+
+    public App(IServiceProvider provider)
+    {
+        InitializeComponent();
+
+        Services = provider;
+
+        // Routes are registered before the shell is created so its first navigation can already
+        // resolve them.
+        SetupRoutes();
+
+        MainPage = new AppShell();
+
+        // Only the default culture for threads created from now on changes; the current thread
+        // keeps its own culture.
+        SetCultureInfo();
+    }
+
+    protected override void OnStart()
+    {
+        base.OnStart();
+    }
+
+    protected override async void OnResume()
+    {
+        base.OnResume();
+
+        // Assumes a shell page is showing; if Shell.Current or its page is null this throws, and
+        // in an async void method that fault is not caught here.
+        if (Shell.Current.CurrentPage.BindingContext is ViewModels.BaseViewModel viewModel)
+        {
+            await viewModel.UpdateNewNotificationsCount();
+        }
+    }
+
+    private void SetCultureInfo()
+    {
+        var cultureInfo = new CultureInfo("en-GB");
+        CultureInfo.DefaultThreadCurrentCulture = cultureInfo;
+    }
+
+    private void SetupRoutes()
+    {
+        // A route starting with "//" is absolute and replaces the whole navigation stack; the "/"
+        // routes below push onto it.
+        Routing.RegisterRoute("//preloadPage", typeof(PreloadPage));
+        Routing.RegisterRoute("/profilePage", typeof(ProfilePage));
+        Routing.RegisterRoute("/signUpPage", typeof(SignUpPage));
+        Routing.RegisterRoute("/profileDetailsPage", typeof(ProfileDetailsPage));
+        Routing.RegisterRoute("/bankDetailsPage", typeof(BankDetailsPage));
+        Routing.RegisterRoute("/notificationsPage", typeof(NotificationsPage));
+        Routing.RegisterRoute("/notificationsPreferencesPage", typeof(NotificationsPreferencesPage));
+        Routing.RegisterRoute("/settingsPage", typeof(SettingsPage));
+        // Registers the same route and type a second time.
+        Routing.RegisterRoute("/bankDetailsPage", typeof(BankDetailsPage));
+        Routing.RegisterRoute("/shiftDetailsPage", typeof(ShiftDetailsPage));
+        Routing.RegisterRoute("/notificationDetailsPage", typeof(NotificationDetailsPage));
+        Routing.RegisterRoute("/timesheetDetailsPage", typeof(TimesheetDetailsPage));
+    }
+
+}
+
+public class NavigationArgs
+{
+    public bool UpdateRequired { get; set; }
+}

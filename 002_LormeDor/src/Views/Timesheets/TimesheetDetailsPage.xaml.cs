@@ -1,0 +1,17 @@
+using LormeDor.ViewModels;
+
+namespace LormeDor.Views.Timesheets;
+public partial class TimesheetDetailsPage : BasePage
+{
+    #region Constructors
+    /// <summary>
+    /// The view model comes from the caller; the base page receives it.
+    /// </summary>
+    public TimesheetDetailsPage(TimesheetDetailsViewModel viewModel)
+        : base(viewModel)
+    {
+        // Builds the page from the markup file.
+        InitializeComponent();
+    }
+    #endregion
+}   // TimesheetDetailsPage
