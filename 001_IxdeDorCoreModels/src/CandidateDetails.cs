@@ -90,6 +90,9 @@ public partial class CandidateDetails : ObservableObject
     private string bankName;
 
     [ObservableProperty]
+    private string bankAccountHolder;
+
+    [ObservableProperty]
     private string bankSortCode;
 
     [ObservableProperty]

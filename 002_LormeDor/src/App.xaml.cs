@@ -8,7 +8,6 @@ using LormeDor.Views.Timesheets;
 using Microsoft.Maui.Controls;
 using IxdeDor.Core.Models;
 using System.Globalization;
-using static IxdeDor.Core.Constants;
 
 namespace LormeDor;
 

@@ -9,7 +9,6 @@ using Microsoft.Identity.Client;
 using Plugin.Firebase.CloudMessaging;
 using Plugin.Firebase.CloudMessaging.EventArgs;
 using static Android.Graphics.ImageDecoder;
-using static IxdeDor.Core.Constants;
 
 namespace LormeDor
 {

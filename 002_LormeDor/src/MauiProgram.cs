@@ -1,50 +1,41 @@
 using CommunityToolkit.Maui;
-using LormeDor.Platforms.Android.Services;
+using LormeDor.Platforms.Services;
 using LormeDor.Services;
-using LormeDor.Services.Auth;
-using LormeDor.Services.Core;
-using LormeDor.Services.Misc;
-using LormeDor.Services.Notifications;
-using LormeDor.Services.PersonalInfo;
-using LormeDor.Services.Profile;
-using LormeDor.Services.Exceptions;
-using LormeDor.Services.Settings;
-using LormeDor.Services.Shifts;
-using LormeDor.Services.Timesheets;
 using LormeDor.ViewModels;
-using LormeDor.Views.Auth.LogIn;
 using LormeDor.Views.Profile;
 using Newtonsoft.Json;
 using Microsoft.Maui.LifecycleEvents;
 using Microsoft.Maui.Handlers;
+#if ANDROID
 using Microsoft.Maui.Controls.Compatibility.Platform.Android;
+#endif
 using Plugin.Firebase.Auth;
-using LormeDor.Platforms.Android.Services.Auth;
 using Microsoft.Identity.Client;
 using Plugin.Firebase.Bundled.Platforms.Android;
 using Android.OS;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using static IxdeDor.Core.Constants;
 using Plugin.Firebase.CloudMessaging;
+#if ANDROID
 using Android.Graphics;
 
 using Android.Content.Res;
 using AndroidX.AppCompat.Widget;
+#endif
 using System.Linq;
 using System.Windows.Input;
 using IxdeDor.Core.Models;
 using Plugin.Firebase.CloudMessaging.EventArgs;
 using AndroidX.Core.Content;
-using IxdeDor.Core.Models.Requests.PersonalInfo;
 using Plugin.Firebase.Crashlytics;
 using Microsoft.AppCenter.Crashes;
 using Firebase;
 using Plugin.Firebase.Bundled.Shared;
+#if ANDROID
 using Color = Android.Graphics.Color;
+#endif
 using Microsoft.AppCenter;
-using Microsoft.AppCenter.Analytics;
 
 namespace LormeDor;
 
@@ -63,6 +54,7 @@ public static class MauiProgram
                 fonts.AddFont("OpenSans-Semibold.ttf", "OpenSansSemibold");
             });
 
+#if ANDROID
         // Every picker, entry, editor and date picker in the app gets these native tweaks when its
         // handler is created, not only the ones on certain pages.
         TimePickerHandler.Mapper.AppendToMapping(nameof(ChangeAppearance), ChangeAppearance);
@@ -70,8 +62,9 @@ public static class MauiProgram
         EntryHandler.Mapper.AppendToMapping(nameof(ChangeAppearance), ChangeAppearance);
         EditorHandler.Mapper.AppendToMapping(nameof(ChangeAppearance), ChangeAppearance);
         DatePickerHandler.Mapper.AppendToMapping(nameof(ChangeAppearance), ChangeAppearance);
+#endif
 
-        builder.Services.AddSingleton<Pages.LoginPage>();
+        builder.Services.AddSingleton<Views.Auth.AuthPage>();
 
         builder.Services.CreateDataAccessServices();
         builder.Services.CreateClientApiServices();
@@ -176,6 +169,7 @@ public static class MauiProgram
         }
     }
 
+#if ANDROID
     private static void ChangeAppearance(ITimePickerHandler handler, ITimePicker view)
     {
         // The native background is cleared, then set transparent, and its tint is also made
@@ -215,6 +209,7 @@ public static class MauiProgram
         handler.PlatformView.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.White);
         return;
     }
+#endif
 
     private static CrossFirebaseSettings CreateCrossFirebaseSettings()
     {

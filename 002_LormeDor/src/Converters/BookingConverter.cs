@@ -23,7 +23,7 @@ namespace LormeDor.Converters
 
                 // With no parameter, or a parameter that is not a BookingStatus, only Available
                 // yields true.
-                return status == BookingStatus.Available;
+                return status == BookingStatus.A;
             }
 
             // A value that is not a BookingStatus, including null, gives false.

@@ -18,15 +18,15 @@ namespace LormeDor.Converters
                 switch (status)
                 {
                     // UserAccepted is shown to the user as "Accepted".
-                    case BookingStatus.UserAccepted:
+                    case BookingStatus.U:
                         return "Accepted";
-                    case BookingStatus.Completed:
+                    case BookingStatus.C:
                         return "Completed";
-                    case BookingStatus.Paid:
+                    case BookingStatus.S:
                         return "Paid";
-                    case BookingStatus.Rejected:
+                    case BookingStatus.R:
                         return "Rejected";
-                    case BookingStatus.Cancelled:
+                    case BookingStatus.F:
                         return "Cancelled";
                 }
 

@@ -21,7 +21,7 @@ namespace LormeDor.Converters
                 }
 
                 // With no parameter, only Pending yields true.
-                return status == TimesheetStatus.Pending;
+                return status == TimesheetStatus.P;
             }
 
             // A value that is not a TimesheetStatus, including null, gives false.

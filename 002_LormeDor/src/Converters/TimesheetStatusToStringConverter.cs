@@ -18,11 +18,11 @@ namespace LormeDor.Converters
                 switch (status)
                 {
                     // Authorized is shown to the user as "Approved".
-                    case TimesheetStatus.Authorized:
+                    case TimesheetStatus.A:
                         return "Approved";
-                    case TimesheetStatus.Pending:
+                    case TimesheetStatus.P:
                         return "Pending";
-                    case TimesheetStatus.Paid:
+                    case TimesheetStatus.S:
                         return "Paid";
                     default:
                         break;

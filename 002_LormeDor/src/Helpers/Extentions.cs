@@ -44,10 +44,10 @@ namespace LormeDor.Helpers
         public static MobileDeviceType DeviceInfoToEnum()
         {
             // Any platform other than iOS or Android, for example Windows or Mac Catalyst, maps to
-            // Other.
+            // Windows.
             if (DeviceInfo.Platform.Equals(DevicePlatform.iOS))
             {
-                return MobileDeviceType.iOS;
+                return MobileDeviceType.Ios;
             }
 
             if (DeviceInfo.Platform.Equals(DevicePlatform.Android))
@@ -55,7 +55,7 @@ namespace LormeDor.Helpers
                 return MobileDeviceType.Android;
             }
 
-            return MobileDeviceType.Other;
+            return MobileDeviceType.Windows;
         }
 
         /// <summary>

@@ -254,10 +254,10 @@ public class DataService : IDataService
     /// </summary>
     public async Task SyncShifts()
     {
-        await SyncShifts(BookingStatus.New);
-        await SyncShifts(BookingStatus.Booked);
-        await SyncShifts(BookingStatus.Finished);
-        await SyncShifts(BookingStatus.Closed);
+        await SyncShifts(BookingStatus.A);
+        await SyncShifts(BookingStatus.U);
+        await SyncShifts(BookingStatus.C);
+        await SyncShifts(BookingStatus.S);
     }
 
     /// <summary>
@@ -318,9 +318,9 @@ public class DataService : IDataService
 
     public async Task SyncTimesheets()
     {
-        await SyncTimesheets(TimesheetStatus.New);
-        await SyncTimesheets(TimesheetStatus.Actioned);
-        await SyncTimesheets(TimesheetStatus.Approved);
+        await SyncTimesheets(TimesheetStatus.P);
+        await SyncTimesheets(TimesheetStatus.A);
+        await SyncTimesheets(TimesheetStatus.S);
     }
 
     /// <summary>

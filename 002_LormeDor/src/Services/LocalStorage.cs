@@ -89,9 +89,9 @@ public class LocalStorage : ILocalStorage
         {
             switch (filter)
             {
-                case BookingStatus.Accepted: result.Bookings = _acceptedBookings.FindAll().ToList(); break;
-                case BookingStatus.Paid: result.Bookings = _paidBookings.FindAll().ToList(); break;
-                case BookingStatus.Completed: result.Bookings = _completedBookings.FindAll().ToList(); break;
+                case BookingStatus.U: result.Bookings = _acceptedBookings.FindAll().ToList(); break;
+                case BookingStatus.S: result.Bookings = _paidBookings.FindAll().ToList(); break;
+                case BookingStatus.C: result.Bookings = _completedBookings.FindAll().ToList(); break;
                 default: result.Bookings = _availableBookings.FindAll().ToList(); break;
             }
             // The badge count comes from MAUI Preferences and reads as 0 when the key was never
@@ -151,10 +151,10 @@ public class LocalStorage : ILocalStorage
         {
             switch (filter)
             {
-                case BookingStatus.Accepted: _acceptedBookings.InsertBulk(items); break;
-                case BookingStatus.Paid: _paidBookings.InsertBulk(items); break;
-                case BookingStatus.Completed: _completedBookings.InsertBulk(items); break;
-                case BookingStatus.Canceled: _canceledBookings.InsertBulk(items); break;
+                case BookingStatus.U: _acceptedBookings.InsertBulk(items); break;
+                case BookingStatus.S: _paidBookings.InsertBulk(items); break;
+                case BookingStatus.C: _completedBookings.InsertBulk(items); break;
+                case BookingStatus.F: _canceledBookings.InsertBulk(items); break;
                 default: _availableBookings.InsertBulk(items); break;
             }
         }
@@ -213,11 +213,11 @@ public class LocalStorage : ILocalStorage
         {
             switch (filter)
             {
-                case BookingStatus.Accepted: return _acceptedBookings.Find(x => x.BookingId == id).FirstOrDefault();
-                case BookingStatus.Paid: return _paidBookings.Find(x => x.BookingId == id).FirstOrDefault();
-                case BookingStatus.Completed: return _completedBookings.Find(x => x.BookingId == id).FirstOrDefault();
-                case BookingStatus.Canceled: return _canceledBookings.Find(x => x.BookingId == id).FirstOrDefault();
-                case BookingStatus.Available: return _availableBookings.Find(x => x.BookingId == id).FirstOrDefault();
+                case BookingStatus.U: return _acceptedBookings.Find(x => x.BookingId == id).FirstOrDefault();
+                case BookingStatus.S: return _paidBookings.Find(x => x.BookingId == id).FirstOrDefault();
+                case BookingStatus.C: return _completedBookings.Find(x => x.BookingId == id).FirstOrDefault();
+                case BookingStatus.F: return _canceledBookings.Find(x => x.BookingId == id).FirstOrDefault();
+                case BookingStatus.A: return _availableBookings.Find(x => x.BookingId == id).FirstOrDefault();
             }
         }
         catch (Exception e)
@@ -341,10 +341,10 @@ public class LocalStorage : ILocalStorage
         {
             switch (filter)
             {
-                case BookingStatus.Accepted: _acceptedBookings.DeleteAll(); break;
-                case BookingStatus.Paid: _paidBookings.DeleteAll(); break;
-                case BookingStatus.Completed: _completedBookings.DeleteAll(); break;
-                case BookingStatus.Canceled: _canceledBookings.DeleteAll(); break;
+                case BookingStatus.U: _acceptedBookings.DeleteAll(); break;
+                case BookingStatus.S: _paidBookings.DeleteAll(); break;
+                case BookingStatus.C: _completedBookings.DeleteAll(); break;
+                case BookingStatus.F: _canceledBookings.DeleteAll(); break;
                 default: _availableBookings.DeleteAll(); break;
             }
         }
@@ -428,10 +428,10 @@ public class LocalStorage : ILocalStorage
             switch (oldShift.BookingStatus)
             {
                 // Errors from these deletes are not caught here and reach the caller.
-                case BookingStatus.Accepted: _acceptedBookings.Delete(oldShift.BookingId); break;
-                case BookingStatus.Paid: _paidBookings.Delete(oldShift.BookingId); break;
-                case BookingStatus.Completed: _completedBookings.Delete(oldShift.BookingId); break;
-                case BookingStatus.Canceled: _canceledBookings.Delete(oldShift.BookingId); break;
+                case BookingStatus.U: _acceptedBookings.Delete(oldShift.BookingId); break;
+                case BookingStatus.S: _paidBookings.Delete(oldShift.BookingId); break;
+                case BookingStatus.C: _completedBookings.Delete(oldShift.BookingId); break;
+                case BookingStatus.F: _canceledBookings.Delete(oldShift.BookingId); break;
                 default: _availableBookings.Delete(oldShift.BookingId); break;
             }
         }
@@ -441,10 +441,10 @@ public class LocalStorage : ILocalStorage
             // The target list is chosen by the new status, not the old one.
             switch (notificationShift.BookingStatus)
             {
-                case BookingStatus.Accepted: _acceptedBookings.Insert(notificationShift); break;
-                case BookingStatus.Paid: _paidBookings.Insert(notificationShift); break;
-                case BookingStatus.Completed: _completedBookings.Insert(notificationShift); break;
-                case BookingStatus.Canceled: _canceledBookings.Insert(notificationShift); break;
+                case BookingStatus.U: _acceptedBookings.Insert(notificationShift); break;
+                case BookingStatus.S: _paidBookings.Insert(notificationShift); break;
+                case BookingStatus.C: _completedBookings.Insert(notificationShift); break;
+                case BookingStatus.F: _canceledBookings.Insert(notificationShift); break;
                 default: _availableBookings.Insert(notificationShift); break;
             }
         }
@@ -464,8 +464,8 @@ public class LocalStorage : ILocalStorage
         {
             switch (filter)
             {
-                case TimesheetStatus.Approved: result.Timesheets = _approvedTimesheets.FindAll().ToList(); break;
-                case TimesheetStatus.Paid: result.Timesheets = _paidTimesheets.FindAll().ToList(); break;
+                case TimesheetStatus.A: result.Timesheets = _approvedTimesheets.FindAll().ToList(); break;
+                case TimesheetStatus.S: result.Timesheets = _paidTimesheets.FindAll().ToList(); break;
                 default: result.Timesheets = _pendingTimesheets.FindAll().ToList(); break;
             }
             result.NewNotificationsCount = Preferences.Get("NewNotificationsCount", 0);
@@ -523,8 +523,8 @@ public class LocalStorage : ILocalStorage
         {
             switch (filter)
             {
-                case TimesheetStatus.Approved: _approvedTimesheets.DeleteAll(); break;
-                case TimesheetStatus.Paid: _paidTimesheets.DeleteAll(); break;
+                case TimesheetStatus.A: _approvedTimesheets.DeleteAll(); break;
+                case TimesheetStatus.S: _paidTimesheets.DeleteAll(); break;
                 default: _pendingTimesheets.DeleteAll(); break;
             }
         }
@@ -543,8 +543,8 @@ public class LocalStorage : ILocalStorage
         {
             switch (filter)
             {
-                case TimesheetStatus.Approved: _approvedTimesheets.InsertBulk(items); break;
-                case TimesheetStatus.Paid: _paidTimesheets.InsertBulk(items); break;
+                case TimesheetStatus.A: _approvedTimesheets.InsertBulk(items); break;
+                case TimesheetStatus.S: _paidTimesheets.InsertBulk(items); break;
                 default: _pendingTimesheets.InsertBulk(items); break;
             }
         }

@@ -90,7 +90,7 @@ namespace LormeDor.ViewModels
             if (PermissionsService != null) await PermissionsService.CheckPermissions();
 
             // Sync home shifts
-            var shifts = await RunDataCall(async () => await DataService.GetBookingsByFilter(BookingStatus.AllAvailable), false);
+            var shifts = await RunDataCall(async () => await DataService.GetBookingsByFilter(BookingStatus.A), false);
 
             // Show new notifications count
             NewNotificationsCount = shifts == null ? 0 : shifts.NewNotificationsCount;

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
-using IxdeDor.Core.Services;
 using LormeDor.Services;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;

@@ -3,8 +3,6 @@ using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
-using LormeDor.Models;
-using LormeDor.Resources;
 using LormeDor.Services;
 using LormeDor.Tools;
 using LormeDor.Views.Popups;
@@ -99,7 +97,7 @@ public partial class PayHistoryViewModel : BaseViewModel
     }
 
     [RelayCommand]
-    private void ChangeState(HistoryState state) => SelectedState = SelectedState == HistoryState.Current ? HistoryState.History : HistoryState.Current;
+    private void ChangeState(HistoryState state) => SelectedState = SelectedState == HistoryState.HolidayPay ? HistoryState.History : HistoryState.HolidayPay;
 
     [RelayCommand]
     private async Task RequestHolidayPay()

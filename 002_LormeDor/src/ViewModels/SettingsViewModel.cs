@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Dispatching;
 using Plugin.Firebase.CloudMessaging.EventArgs;
-using IxdeDor.Core.Model;
 
 namespace LormeDor.ViewModels
 {

@@ -1,8 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
-using IxdeDor.Core.Services;
-using LormeDor.Resources.Strings;
 using LormeDor.Services;
 using LormeDor.Tools;
 using Microsoft.AppCenter.Crashes;
@@ -43,7 +41,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
 
         if (!IsDataLoaded | forceUpdate)
         {
-            PresentationType = BookingStatus.Accepted;
+            PresentationType = BookingStatus.U;
             await FilterShifts(PresentationType);
             IsDataLoaded = true;
         }
@@ -165,7 +163,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
         // Only Accepted is grouped: the first booking goes under "My next shift" and the rest
         // under "Upcoming accepted shifts". For example, 3 bookings give groups of 1 and 2. Other
         // filters keep GroupedShifts empty because FilterShifts cleared it.
-        if (filter == BookingStatus.Accepted && bookings?.Bookings?.Count() > 0)
+        if (filter == BookingStatus.U && bookings?.Bookings?.Count() > 0)
         {
             var groupedList = new List<GroupedList<BookingItem>>
             {

@@ -48,7 +48,7 @@ namespace LormeDor.ViewModels
             // gives the same result as || for these two bools.
             if (!IsDataLoaded | forceUpdate)
             {
-                PresentationType = TimesheetStatus.Waiting;
+                PresentationType = TimesheetStatus.P;
                 // FilterTimesheets returns early when Waiting is already the current filter, so a
                 // forced reload with that filter fetches nothing here.
                 await FilterTimesheets(PresentationType);

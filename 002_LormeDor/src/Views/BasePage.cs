@@ -4,7 +4,6 @@ using System;
 using LormeDor.ViewModels;
 using System.Threading.Tasks;
 using IxdeDor.Core.Models;
-using static IxdeDor.Core.Constants;
 
 
 namespace LormeDor.Views

@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Behaviors;
 using Plugin.Firebase.CloudMessaging;
 using LormeDor.ViewModels;
-using static LormeDor.Utils.AppColors;
 
 namespace LormeDor.Views;
 

@@ -196,11 +196,11 @@ public partial class TimesheetDetailsPage : BasePage
 		infoGrid.Add(workAsLabel, 1, 2);
 
 		var approvedCaptionLabel = new Label { Text = "Work Hours Approved", Style = (Style)GetResource("profileFieldName") };
-		approvedCaptionLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("Shift.TimesheetStatus", converter: (IValueConverter)GetResource("StatusToBoolConverter"), converterParameter: TimesheetStatus.Approved));
+		approvedCaptionLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("Shift.TimesheetStatus", converter: (IValueConverter)GetResource("StatusToBoolConverter"), converterParameter: TimesheetStatus.A));
 		infoGrid.Add(approvedCaptionLabel, 0, 3);
 
 		var approvedDateLabel = new Label { Style = (Style)GetResource("profileFieldValue") };
-		approvedDateLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("Shift.TimesheetStatus", converter: (IValueConverter)GetResource("StatusToBoolConverter"), converterParameter: TimesheetStatus.Approved));
+		approvedDateLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("Shift.TimesheetStatus", converter: (IValueConverter)GetResource("StatusToBoolConverter"), converterParameter: TimesheetStatus.A));
 		approvedDateLabel.SetBinding(Label.TextProperty, new Binding("Shift.WorkHoursApprovedDate", stringFormat: "{0:ddd dd MMM a\\t h:mm tt}"));
 		infoGrid.Add(approvedDateLabel, 1, 3);
 

@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;
-using LormeDor.Resources.Language;
-using LormeDor.ViewModels.Auth.SignUp;
+using LormeDor.ViewModels;
 using LormeDor.Validators;
 using LormeDor.Views.CustomViews;
 
@@ -24,13 +23,6 @@ public partial class SignUpPage : BasePage
 	private Label errorLabel;
 	private RequiredStringValidationBehavior confirm_validation;
 	private Grid successForm;
-
-    public SignUpPage(SignUpViewModel model)
-	{
-		// Set before building the view so the bindings created there resolve against the model.
-		BindingContext = model;
-		InitializeComponent();
-	}
 
 	/// <summary>
 	/// Returns default when there is no application or the key is missing, so a missing Color

@@ -22,7 +22,7 @@ public partial class SignUpPage : BasePage
 
                 switch (vm.SelectedState)
                 {
-                    // Verification and Details only scroll to the top. Their commit has no child
+                    // Verification only scrolls to the top. Its commit has no child
                     // animations.
                     case SignUpState.Verification:
                         break;
@@ -39,7 +39,6 @@ public partial class SignUpPage : BasePage
                         transitionAnimation.Add(0, 1, new Animation(
                             (v) => passwordForm.Opacity = v, 0, 1));
                         break;
-                    case SignUpState.Details: break;
                     case SignUpState.Completed:
                         transitionAnimation.Add(0, 1, new Animation(
                             (v) => passwordForm.Opacity = v, 1, 0, finished: () =>

@@ -1,0 +1,8 @@
+namespace IxdeDor.Core.Models;
+
+public class ApiSettings
+{
+    public string BaseUrl { get; set; }
+
+    public bool LocalCacheEnabled { get; set; }
+}
