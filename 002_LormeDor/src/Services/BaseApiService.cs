@@ -86,7 +86,7 @@ namespace LormeDor.Services
         }
 
         public async Task<TResponseModel> ProcessRequest<TResponseModel>(string requestUrl,
-            HttpMethod operationType, CancellationToken cancellationToken, bool formUrlEncoded = false,
+            HttpMethod operationType, CancellationToken cancellationToken = default, bool formUrlEncoded = false,
             Action<HttpContent> fileDownloadCallback = null)
             where TResponseModel : class
         {

@@ -170,7 +170,7 @@ public class DataService : IDataService
             return null;
         }
 
-        return LocalStorage.GetProfile();
+        return LocalStorage.GetProfile() ?? (await ApiService.GetProfileData())?.Profile;
     }
 
     /// <summary>

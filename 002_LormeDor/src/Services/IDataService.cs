@@ -22,7 +22,7 @@ namespace LormeDor.Services
         /// <returns></returns>
         Task<BookingsData> GetBookingsByFilter(
             BookingStatus filter, 
-            CancellationToken cancellationToken);
+            CancellationToken cancellationToken = default);
 
 
         Task<BookingItem> GetBookingItem(int id);

@@ -167,14 +167,14 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
         {
             var groupedList = new List<GroupedList<BookingItem>>
             {
-                new("My next shift", new()
+                new("My next shift", new List<BookingItem>
                     { bookings.Bookings.FirstOrDefault() })
             };
             if (bookings.Bookings.Count() > 1)
             {
                 var nextBookings = bookings.Bookings.Skip(1);
                 groupedList.Add(new GroupedList<BookingItem>("Upcoming accepted shifts",
-                    new(nextBookings)));
+                    nextBookings));
             }
 
             GroupedShifts = groupedList;

@@ -1,0 +1,16 @@
+// Stand-in for Microsoft.AppCenter.Crashes: a tracked error is written to the error log.
+namespace Microsoft.AppCenter.Crashes
+{
+    public static class Crashes
+    {
+        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
+        {
+            var details = properties == null ? "" : " " + string.Join(", ", properties.Select(p => $"{p.Key}={p.Value}"));
+            Console.Error.WriteLine($"[AppCenter] {DateTime.Now:O} tracked error{details}: {exception}");
+        }
+    }
+}
+
+// The app imports these namespaces without using a member of them.
+namespace Microsoft.AppCenter { internal static class NamespaceMarker { } }
+namespace Microsoft.AppCenter.Analytics { internal static class NamespaceMarker { } }

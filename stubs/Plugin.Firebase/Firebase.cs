@@ -1,0 +1,85 @@
+// Stand-in for Plugin.Firebase (and the Firebase Android SDK's FirebaseApp): set-up, auth and crashlytics.
+using global::Android.App;
+using global::Android.Content;
+using Plugin.Firebase.Bundled.Shared;
+
+namespace Firebase
+{
+    public sealed class FirebaseApp
+    {
+        static FirebaseApp instance;
+
+        FirebaseApp(Context context) => Context = context;
+
+        public Context Context { get; }
+
+        // The first call makes the app; later calls give the same one.
+        public static FirebaseApp InitializeApp(Context context) => instance ??= new FirebaseApp(context);
+    }
+}
+
+namespace Plugin.Firebase.Bundled.Shared
+{
+    public record CrossFirebaseSettings(
+        bool IsAnalyticsEnabled,
+        bool IsAuthEnabled,
+        bool IsCloudMessagingEnabled,
+        bool IsCrashlyticsEnabled,
+        bool IsDynamicLinksEnabled,
+        bool IsFirestoreEnabled,
+        bool IsFunctionsEnabled,
+        bool IsRemoteConfigEnabled,
+        bool IsStorageEnabled);
+}
+
+namespace Plugin.Firebase.Bundled.Platforms.Android
+{
+    public static class CrossFirebase
+    {
+        public static CrossFirebaseSettings Settings { get; private set; }
+
+        public static void Initialize(Activity activity, CrossFirebaseSettings settings)
+        {
+            global::Firebase.FirebaseApp.InitializeApp(activity);
+            Settings = settings;
+        }
+    }
+}
+
+namespace Plugin.Firebase.Auth
+{
+    public interface IFirebaseAuth
+    {
+    }
+
+    public static class CrossFirebaseAuth
+    {
+        public static IFirebaseAuth Current { get; } = new FirebaseAuthImplementation();
+
+        sealed class FirebaseAuthImplementation : IFirebaseAuth
+        {
+        }
+    }
+}
+
+namespace Plugin.Firebase.Crashlytics
+{
+    public interface IFirebaseCrashlytics
+    {
+        bool IsCrashlyticsCollectionEnabled { get; }
+
+        void SetCrashlyticsCollectionEnabled(bool enabled);
+    }
+
+    public static class CrossFirebaseCrashlytics
+    {
+        public static IFirebaseCrashlytics Current { get; } = new FirebaseCrashlyticsImplementation();
+
+        sealed class FirebaseCrashlyticsImplementation : IFirebaseCrashlytics
+        {
+            public bool IsCrashlyticsCollectionEnabled { get; private set; }
+
+            public void SetCrashlyticsCollectionEnabled(bool enabled) => IsCrashlyticsCollectionEnabled = enabled;
+        }
+    }
+}
