@@ -32,6 +32,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
         Shifts = new();
         GroupedShifts = new();
         IsRadioButtonsActive = true;
+        PresentationType = BookingStatus.U;
     }
 
     public override async Task OnInitializeViewModel(bool forceUpdate = false)

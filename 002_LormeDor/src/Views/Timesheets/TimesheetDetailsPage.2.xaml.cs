@@ -1,9 +1,7 @@
-using Base = LormeDor.Resources.Base;
 using System.Diagnostics;
 using IxdeDor.Core.Models;
 using LormeDor.Converters;
-using LormeDor.Resources;
-using LormeDor.ViewModels.Timesheets;
+using LormeDor.ViewModels;
 using LormeDor.Views.CustomViews;
 using LormeDor.Views.TemplateSelectors;
 using The49.Maui.BottomSheet;
@@ -13,53 +11,7 @@ namespace LormeDor.Views.Timesheets;
 
 public partial class TimesheetDetailsPage : BasePage
 {
-	DetailsViewModel _viewModel;
-
-	public TimesheetDetailsPage()
-	{
-		InitializeComponent();
-	}
-
-	/// <summary>
-	/// The page builds its whole UI in code and binds everything to this view model.
-	/// </summary>
-	public TimesheetDetailsPage(DetailsViewModel viewModel)
-	{
-		Debug.WriteLine($"TimesheetDetailsPage constructor called with viewModel: {viewModel != null}");
-		
-		try
-		{
-			InitializeComponent();
-			Debug.WriteLine("TimesheetDetailsPage InitializeComponent completed");
-			
-		_viewModel = viewModel;
-			Debug.WriteLine("TimesheetDetailsPage ViewModel assigned");
-			
-		BindingContext = _viewModel;
-			Debug.WriteLine("TimesheetDetailsPage BindingContext set");
-			
-			// Only logs state on each appearance; loading is driven by the view model and the
-			// bindings.
-			this.Appearing += (_, _) => 
-			{
-				Debug.WriteLine("TimesheetDetailsPage OnAppearing called");
-				if (_viewModel != null)
-				{
-					Debug.WriteLine($"TimesheetDetailsPage OnAppearing - IsBusy: {_viewModel.IsBusy}, Shift exists: {_viewModel.Shift != null}");
-					if (_viewModel.Shift != null)
-					{
-						Debug.WriteLine($"TimesheetDetailsPage OnAppearing - Shift data available - BookingCode: {_viewModel.Shift.BookingCode}, PayCode: {_viewModel.Shift.PayCode}");
-					}
-				}
-			};
-		}
-		catch (Exception ex)
-		{
-			Debug.WriteLine($"TimesheetDetailsPage constructor error: {ex}");
-			// Rethrows after logging so a failed build still surfaces to the caller.
-			throw;
-		}
-	}
+	TimesheetDetailsViewModel _viewModel;
 
 	void InitializeComponent()
 	{
@@ -280,6 +232,45 @@ public partial class TimesheetDetailsPage : BasePage
 			HeightRequest = 1,
 			Background = Brush.LightGray
 		};
+	}
+
+	View CreateDefaultWorkDateView() => CreateWorkDateView(Colors.Black);
+
+	View CreatePastWorkDateView() => CreateWorkDateView((Color)GetResource("Gray500"));
+
+	View CreateCancelledWorkDateView()
+	{
+		var layout = new VerticalStackLayout { Spacing = 4, Margin = new Thickness(0, 0, 0, 12) };
+		var dateLabel = new Label { Style = (Style)GetResource("profileFieldName"), TextDecorations = TextDecorations.Strikethrough };
+		dateLabel.SetBinding(Label.TextProperty, new Binding("BookingDate", stringFormat: "{0:ddd dd MMM yyyy}"));
+		layout.Add(dateLabel);
+		var reasonLabel = new Label { Style = (Style)GetResource("profileFieldValue"), TextColor = Colors.Red };
+		reasonLabel.SetBinding(Label.TextProperty, new Binding("CancelledReason", stringFormat: "Cancelled: {0}") { TargetNullValue = "Cancelled" });
+		layout.Add(reasonLabel);
+		return layout;
+	}
+
+	View CreateWorkDateView(Color textColor)
+	{
+		var layout = new VerticalStackLayout { Spacing = 4, Margin = new Thickness(0, 0, 0, 12) };
+		var dateLabel = new Label { Style = (Style)GetResource("profileFieldName"), TextColor = textColor };
+		dateLabel.SetBinding(Label.TextProperty, new Binding("BookingDate", stringFormat: "{0:ddd dd MMM yyyy}"));
+		layout.Add(dateLabel);
+		var timesLabel = new Label { Style = (Style)GetResource("profileFieldValue"), TextColor = textColor };
+		timesLabel.SetBinding(Label.TextProperty, new MultiBinding
+		{
+			StringFormat = "{0:00}:{1:00} - {2:00}:{3:00}",
+			Bindings = { new Binding("StartTimeHours"), new Binding("StartTimeMinutes"), new Binding("FinishTimeHours"), new Binding("FinishTimeMinutes") }
+		});
+		layout.Add(timesLabel);
+		var breakLabel = new Label { Style = (Style)GetResource("profileFieldValue"), TextColor = textColor };
+		breakLabel.SetBinding(Label.TextProperty, new MultiBinding
+		{
+			StringFormat = "Break {0}:{1:00}, Total {2:0.##} h",
+			Bindings = { new Binding("BreakHours"), new Binding("BreakMinutes"), new Binding("TotalHours") }
+		});
+		layout.Add(breakLabel);
+		return layout;
 	}
 
 	/// <summary>

@@ -1,4 +1,4 @@
-using LormeDor.ViewModels.Timesheets;
+using LormeDor.ViewModels;
 using Microsoft.Maui.Controls;
 
 namespace LormeDor.Views.Timesheets;
@@ -8,7 +8,7 @@ public partial class TimesheetsPage : BasePage
 	/// <summary>
 	/// The view model comes in through the constructor, so the page depends on it being registered.
 	/// </summary>
-	public TimesheetsPage(TimesheetsViewModel timesheetsVm)
+	public TimesheetsPage(TimesheetsViewModel timesheetsVm) : base(timesheetsVm)
 	{
 		InitializeComponent();
 

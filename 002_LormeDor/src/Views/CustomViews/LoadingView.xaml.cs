@@ -1,0 +1,9 @@
+namespace LormeDor.Views.CustomViews;
+
+public partial class LoadingView : ContentView
+{
+    public LoadingView()
+    {
+        InitializeComponent();
+    }
+}

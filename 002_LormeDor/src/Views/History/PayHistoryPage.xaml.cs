@@ -1,0 +1,11 @@
+using LormeDor.ViewModels;
+
+namespace LormeDor.Views.History;
+
+public partial class PayHistoryPage : BasePage
+{
+    public PayHistoryPage(PayHistoryViewModel viewModel) : base(viewModel)
+    {
+        InitializeComponent();
+    }
+}

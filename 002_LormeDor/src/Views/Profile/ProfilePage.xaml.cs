@@ -1,0 +1,11 @@
+using LormeDor.ViewModels;
+
+namespace LormeDor.Views.Profile;
+
+public partial class ProfilePage : BasePage
+{
+    public ProfilePage(ProfileViewModel viewModel) : base(viewModel)
+    {
+        InitializeComponent();
+    }
+}
