@@ -278,7 +278,8 @@ public sealed class Phone
             var (shown, _) = Draw();
             var targets = screen.Targets;
             bool Whole(Target t) => t.Lines.Prepend(t.Label).Select(l => l.Replace(" (disabled)", "")).Any(l => Same(l, label) || Same(l.Trim('[', ']', ' ', '_'), label));
-            var found = targets.FirstOrDefault(Whole) ?? targets.FirstOrDefault(t => t.Label.Contains(label, StringComparison.OrdinalIgnoreCase));
+            var found = targets.FirstOrDefault(Whole) ?? targets.FirstOrDefault(t => t.Lines.FirstOrDefault()?.Contains(label, StringComparison.OrdinalIgnoreCase) == true)
+                ?? targets.FirstOrDefault(t => t.Label.Contains(label, StringComparison.OrdinalIgnoreCase));
             if (found != null)
                 return found;
             if (watch.Elapsed > TimeSpan.FromSeconds(15))

@@ -33,4 +33,24 @@ public class StartTests
 
         Assert.Contains("Log In", screen);
     }
+
+    [Fact]
+    public void ListsComeFromTheCacheAfterTheSyncAndOfflineReadsTheMessage()
+    {
+        using var run = Started.SignedIn();
+        run.Phone.WaitFor("Riverside Conference Centre");
+        run.Read(d => d.Bookings.First(b => b.ClientName == "Riverside Conference Centre").ClientName = "Changed Venue");
+
+        run.Phone.Tap("My Shifts");
+        run.Phone.WaitFor("My next shift");
+        run.Phone.Screen();
+        run.Phone.Tap("Available");
+        var screen = run.Phone.WaitFor("Riverside Conference Centre");
+        Assert.DoesNotContain("Changed Venue", screen);
+
+        run.Phone.Tap("Home");
+        run.Phone.Offline();
+        run.Phone.Refresh();
+        run.Phone.WaitFor("No Internet Connection");
+    }
 }

@@ -167,12 +167,12 @@ public partial class BaseViewModel : ObservableObject
         }
     }
 
-    private static bool _messageShown;
+    private bool _messageShown;
 
     /// <summary>
     /// One message at a time: failures reported while a message is open are not stacked on it.
     /// </summary>
-    protected static async Task ShowMessage(string title, string message)
+    protected async Task ShowMessage(string title, string message)
     {
         if (Application.Current == null || _messageShown) return;
 
