@@ -10,7 +10,3 @@ namespace Microsoft.AppCenter.Crashes
         }
     }
 }
-
-// The app imports these namespaces without using a member of them.
-namespace Microsoft.AppCenter { internal static class NamespaceMarker { } }
-namespace Microsoft.AppCenter.Analytics { internal static class NamespaceMarker { } }

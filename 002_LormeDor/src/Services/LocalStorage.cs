@@ -1,7 +1,6 @@
 using IxdeDor.Core.Models;
 using LiteDB;
 using Microsoft.AppCenter.Crashes;
-using Microsoft.AppCenter.Analytics;
 
 namespace LormeDor.Services;
 
