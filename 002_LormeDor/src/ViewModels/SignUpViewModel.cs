@@ -182,6 +182,7 @@ public partial class SignUpViewModel(
                 });
             }
         }
+        IsBusy = false;
     }
 
 }

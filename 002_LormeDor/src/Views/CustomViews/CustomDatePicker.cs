@@ -16,14 +16,12 @@ public class CustomDatePicker : DatePicker
 
     public CustomDatePicker()
     {
+        Date = null;
         DateSelected += (_, e) => CustomDate = e.NewDate;
     }
 
     static void OnCustomDateChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        if (newValue is DateTime date)
-        {
-            ((CustomDatePicker)bindable).Date = date;
-        }
+        ((CustomDatePicker)bindable).Date = (DateTime?)newValue;
     }
 }
