@@ -30,8 +30,18 @@ public partial class BaseViewModel : ObservableObject
     [ObservableProperty]
     private bool isDataLoaded;
 
-    [ObservableProperty]
-    private int newNotificationsCount;
+    /// <summary>
+    /// Kept in Preferences, so every page reads the same count, as the cached lists do.
+    /// </summary>
+    public int NewNotificationsCount
+    {
+        get => Preferences.Get("NewNotificationsCount", 0);
+        set
+        {
+            Preferences.Set("NewNotificationsCount", value);
+            OnPropertyChanged();
+        }
+    }
 
     [ObservableProperty]
     private Profile profile;
@@ -73,14 +83,7 @@ public partial class BaseViewModel : ObservableObject
         if (response?.IsSuccessful == true) SetNewNotificationsCount(response.Count);
     }
 
-    /// <summary>
-    /// The count is also kept in Preferences, where the cached lists read it.
-    /// </summary>
-    protected void SetNewNotificationsCount(int count)
-    {
-        NewNotificationsCount = count;
-        Preferences.Set("NewNotificationsCount", count);
-    }
+    protected void SetNewNotificationsCount(int count) => NewNotificationsCount = count;
 
     public async Task SyncData()
     {
