@@ -321,7 +321,7 @@ public sealed class Phone
         {
             case Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
             case CheckBox check: check.IsChecked = !check.IsChecked; break;
-            case RadioButton radio: radio.IsChecked = true; break;
+            case RadioButton radio: ((IRadioButton)radio).IsChecked = true; break;
             default: throw new InvalidOperationException($"[{target.Number}] is a {view.GetType().Name}, not a switch.");
         }
     });

@@ -193,7 +193,7 @@ sealed class TextScreen
                 Control(button, $"<{ImageName(button.Source) ?? "image"}>{Disabled(button)}", () => ((IButton)button).Clicked());
                 return;
             case RadioButton radio:
-                Control(radio, $"({(radio.IsChecked ? "o" : " ")}) {radio.Content}", () => radio.IsChecked = true);
+                Control(radio, $"({(radio.IsChecked ? "o" : " ")}) {radio.Content}", () => ((IRadioButton)radio).IsChecked = true);
                 return;
             case InputView input when input is Entry or Editor:
                 var shown = (input as Entry)?.IsPassword == true ? new string('*', input.Text?.Length ?? 0) : input.Text;

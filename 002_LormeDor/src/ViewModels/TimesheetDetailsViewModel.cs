@@ -131,8 +131,10 @@ public partial class TimesheetDetailsViewModel(
             await Shell.Current.DisplayAlert("Success", "Timesheet updated successfully", "Ok");
         else
             await Shell.Current.DisplayAlert("Error", "Sorry, the timesheet was not updated due to the error", "Ok");
-        // Reloads after either outcome so the screen shows what the server now holds.
+        // Reloads after either outcome so the screen shows what the server now holds; the cached
+        // timesheets, which the details are read from when the cache is on, are synced first.
         await CancelEdit();
+        await RunDataCall(DataService.SyncTimesheets);
         await RefreshData();
     }
 
