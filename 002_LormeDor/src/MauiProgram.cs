@@ -142,7 +142,7 @@ public static class MauiProgram
                     try
                     {
                         //if app is running
-                        if (Microsoft.Maui.Controls.Application.Current.MainPage != null)
+                        if (Shell.Current?.CurrentItem?.Route == "mainPage")
                         {
                             //if app is on shift details page
                             if (Shell.Current.CurrentPage.BindingContext is ViewModels.ShiftDetailsViewModel viewModel)

@@ -56,8 +56,8 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
         {
             await _semaphore.WaitAsync();
 
-            // Every second call returns early: a call that follows a completed sync only clears
-            // the flag, so sync and reload run on alternate invocations.
+            // The flag is set while a sync runs and cleared when it ends, so every pull syncs and
+            // reloads.
             if (_wasFirstRefresh)
             {
                 _wasFirstRefresh = false;
@@ -86,6 +86,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
         finally
         {
             IsBusy = false;
+            _wasFirstRefresh = false;
             _semaphore.Release();
             await Task.Delay(100);
             IsRadioButtonsActive = true;
