@@ -51,9 +51,7 @@ public partial class ProfileViewModel(
         IsBusy = true;
         await AuthenticationService.SignOutAsync();
         SecureStorage.Default.Remove("loginToken");
-        // ClearData deletes the database file; Init opens a fresh one for the next sign-in.
         DataService.ClearData();
-        DataService.Init();
         IsBusy = false;
         await NavigateTo("///authPage");
     }
