@@ -35,7 +35,7 @@ public sealed class Started : IDisposable
         return started;
     }
 
-    public void Restart(bool coldPush = false)
+    public void Restart()
     {
         Phone.Stop();
         Phone = global::Phone.Phone.Start(new global::Phone.PhoneOptions { DataDir = dataDir });
