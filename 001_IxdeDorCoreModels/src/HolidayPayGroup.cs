@@ -24,7 +24,7 @@ namespace IxdeDor.Core.Models
         {
             // Compares TaxYear with the local clock's calendar year, not with the CurrentTaxYear
             // flag.
-            get => TotalAccruedAmount < TotalPaidAmount && TaxYear.Equals(DateTime.Now.Year);
+            get => TotalAccruedAmount > TotalPaidAmount && TaxYear.Equals(DateTime.Now.Year);
         }
     }
 }

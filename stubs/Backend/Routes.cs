@@ -186,12 +186,14 @@ static class Routes
         // Pay history
         api.MapPost("/pay-history/pay", async (HttpRequest r) =>
         {
-            await Body<PayHistoryParams>(r);
+            var p = await Body<PayHistoryParams>(r);
             lock (data.Sync)
             {
-                var items = data.Payslips.OrderByDescending(x => x.PayrollDate).ToList();
-                var current = items.Where(x => x.TaxYear == DateTime.Today.Year).ToList();
-                var last = items.FirstOrDefault();
+                // The payslips of the last Weeks weeks; the totals are those of the whole current tax year.
+                var all = data.Payslips.OrderByDescending(x => x.PayrollDate).ToList();
+                var items = all.Where(x => x.PayrollDate >= DateTime.Today.AddDays(-7 * (p?.Weeks ?? 0))).ToList();
+                var current = all.Where(x => x.TaxYear == DateTime.Today.Year).ToList();
+                var last = all.FirstOrDefault();
                 return Json(new PayHistoryResponse
                 {
                     IsSuccessful = true,

@@ -35,9 +35,9 @@ public class ModelRulesTests
     }
 
     [Theory]
-    [InlineData(100, 150, 0, true)]
-    [InlineData(150, 100, 0, false)]
-    [InlineData(100, 150, -1, false)]
+    [InlineData(150, 100, 0, true)]
+    [InlineData(100, 150, 0, false)]
+    [InlineData(150, 100, -1, false)]
     public void RequestHolidayPayEnabledFollowsTotalsAndCalendarYear(double accrued, double paid, int yearOffset, bool expected)
     {
         var group = new HolidayPayGroup { TaxYear = DateTime.Now.Year + yearOffset, TotalAccruedAmount = accrued, TotalPaidAmount = paid };

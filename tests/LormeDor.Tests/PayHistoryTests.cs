@@ -1,4 +1,6 @@
+using IxdeDor.Core.Models;
 using LormeDor.ViewModels;
+using Newtonsoft.Json;
 
 namespace LormeDor.Tests;
 
@@ -13,19 +15,24 @@ public class PayHistoryTests
         return run;
     }
 
+    // What the back end sends for the app's request, the payslips of the last 10 weeks.
+    static async Task<PayHistoryResponse> Sent(Started run)
+    {
+        using var http = new HttpClient();
+        http.DefaultRequestHeaders.Authorization = new("Bearer", run.Read(d => d.AcceptedTokens[0]));
+        var answer = await http.PostAsync(run.Server.Urls.First() + "/api/pay-history/pay", new StringContent("{\"Weeks\":10}"));
+        return JsonConvert.DeserializeObject<PayHistoryResponse>(await answer.Content.ReadAsStringAsync());
+    }
+
     [Fact]
-    public void PayListShowsTotalsDownloadSavesTheBackEndsPdfAndRefreshReloads()
+    public async Task PayListShowsTotalsDownloadSavesTheBackEndsPdfAndRefreshReloads()
     {
         using var run = OnPayHistory();
-        var year = DateTime.Today.Year;
-        var (hours, net, latest) = run.Read(d =>
-        {
-            var current = d.Payslips.Where(p => p.TaxYear == year).ToList();
-            return (current.Sum(p => p.HoursWorked), current.Sum(p => p.NetPay), d.Payslips.OrderByDescending(p => p.PayrollDate).First());
-        });
+        var sent = await Sent(run);
+        var latest = run.Read(d => d.Payslips.Single(p => p.PayslipId == sent.Items.First().PayslipId));
 
         var screen = run.Phone.Screen();
-        Assert.Contains($"Tax Year  {year}  Hours Worked  {hours}  Net Pay  £{net:N2}", screen);
+        Assert.Contains($"Tax Year  {DateTime.Today.Year}  Hours Worked  {sent.TotalHoursWorkedForCurrentTaxYear}  Net Pay  £{sent.TotalNetPayForCurrentTaxYear:N2}", screen);
         Assert.Contains($"Pay Period:  {latest.PayPeriod}", screen);
 
         run.Phone.Tap("Download");
@@ -57,11 +64,11 @@ public class PayHistoryTests
     }
 
     [Fact]
-    public void PayslipsAreGroupedByTaxYearInTheOrderEachYearFirstAppears()
+    public async Task PayslipsAreGroupedByTaxYearInTheOrderEachYearFirstAppears()
     {
-        // A payslip of the earlier tax year paid last comes first from the back end.
-        using var run = OnPayHistory(d => d.Payslips.First(p => p.TaxYear < DateTime.Today.Year).PayrollDate = DateTimeOffset.Now);
-        var items = run.Read(d => d.Payslips.OrderByDescending(p => p.PayrollDate).ToList());
+        // A late payslip of the earlier tax year, paid last, comes first from the back end.
+        using var run = OnPayHistory(d => d.Payslips.OrderByDescending(p => p.PayrollDate).First().TaxYear = DateTime.Today.Year - 1);
+        var items = (await Sent(run)).Items.ToList();
         var years = items.Select(p => p.TaxYear).Distinct().ToList();
         Assert.Equal(2, years.Count);
         Assert.True(years[0] < years[1]);

@@ -116,7 +116,8 @@ public class ShiftTests
         run.Phone.Switch("I accept the pay rate of £12.50 per hour");
         run.Phone.Switch("I can work all the dates and times of this shift");
         Assert.Contains("Accept (disabled)", run.Phone.Screen());
-        run.Phone.Switch("I have read the duties, dress code and safety information");
+        run.Phone.Tap("Accept all");
+        Assert.DoesNotContain("[ ]", run.Phone.Screen());
         Assert.DoesNotContain("(disabled)", run.Phone.Screen());
         run.Phone.Tap("Accept");
 

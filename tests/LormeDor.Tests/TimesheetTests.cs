@@ -36,6 +36,14 @@ public class TimesheetTests
         Assert.Contains("(o) Pending", screen);
         Assert.All(pending, date => Assert.Contains(date, screen));
 
+        // The second pull must sync as the first did.
+        foreach (var hours in new[] { 17m, 18m })
+        {
+            run.Read(d => d.Timesheets.Single(t => t.BookingId == 1006).TotalHours = hours);
+            run.Phone.Refresh();
+            run.Phone.WaitFor($"{hours} h, ");
+        }
+
         foreach (var (label, status) in new[] { ("Approved", TimesheetStatus.A), ("Paid", TimesheetStatus.S) })
         {
             run.Phone.Tap(label);

@@ -43,9 +43,9 @@ namespace LormeDor.ViewModels
         [RelayCommand]
         private void AcceptAll()
         {
-            PayRateAccepted = !PayRateAccepted;
-            DatesAccepted = !DatesAccepted;
-            AdditionalStuffAccepted = !AdditionalStuffAccepted;
+            PayRateAccepted = true;
+            DatesAccepted = true;
+            AdditionalStuffAccepted = true;
         }
 
         public override async Task OnInitializeViewModel(bool forceUpdate = false)

@@ -66,8 +66,8 @@ namespace LormeDor.ViewModels
             {
                 await _semaphore.WaitAsync();
 
-                // Calls alternate: each call that finds the flag set clears it and returns, so
-                // only every other Refresh syncs.
+                // The flag is set while a sync runs and cleared when it ends, so every pull syncs and
+                // reloads.
                 if (_wasFirstRefresh)
                 {
                     _wasFirstRefresh = false;
@@ -108,6 +108,7 @@ namespace LormeDor.ViewModels
             finally
             {
                 IsBusy = false;
+                _wasFirstRefresh = false;
 
                 _semaphore.Release();
 
@@ -165,6 +166,7 @@ namespace LormeDor.ViewModels
             finally
             {
                 IsBusy = false;
+                _wasFirstRefresh = false;
 
                 _semaphore.Release();
 
