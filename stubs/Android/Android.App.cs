@@ -5,9 +5,9 @@ using Android.OS;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, FirstUser = 1, Ok = -1 }
+    public enum Result { }
 
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+    public enum NotificationImportance { High = 4 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
@@ -28,8 +28,6 @@ namespace Android.App
     {
         readonly Dictionary<string, object> systemServices = new() { [NotificationService] = new NotificationManager() };
 
-        public Application() { }
-
         public Application(nint handle, Runtime.JniHandleOwnership ownership) { }
 
         public override Context ApplicationContext => this;
@@ -41,12 +39,8 @@ namespace Android.App
 
     public class Activity : Context
     {
-        // Runtime permissions of this activity's app: what the user granted and what the user refused.
+        // Runtime permissions of this activity's app that the user granted.
         public HashSet<string> GrantedPermissions { get; } = new();
-        public HashSet<string> RefusedPermissions { get; } = new();
-
-        // The phone's user answering a permission request; default: grant.
-        public Func<string, bool> UserAllows { get; set; } = _ => true;
 
         public Application Application { get; set; }
 
@@ -72,26 +66,15 @@ namespace Android.App
 
     public class NotificationChannel
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance)
-        {
-            Id = id;
-            Name = name;
-            Importance = importance;
-        }
+        public NotificationChannel(string id, string name, NotificationImportance importance) => Id = id;
 
         public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
     }
 
     public class NotificationManager
     {
         readonly Dictionary<string, NotificationChannel> channels = new();
 
-        public IList<NotificationChannel> NotificationChannels => channels.Values.ToList();
-
         public void CreateNotificationChannel(NotificationChannel channel) => channels.TryAdd(channel.Id, channel);
-
-        public NotificationChannel GetNotificationChannel(string channelId) => channels.GetValueOrDefault(channelId);
     }
 }

@@ -18,12 +18,6 @@ namespace Android.Content
 
     public class Intent
     {
-        public Intent() { }
-
-        public Intent(Context context, Type type) => Component = type;
-
-        public Type Component { get; }
-
         public string Action { get; set; }
 
         // Null until an extra is put, as on Android.
@@ -34,8 +28,6 @@ namespace Android.Content
             (Extras ??= new Bundle()).PutString(name, value);
             return this;
         }
-
-        public string GetStringExtra(string name) => Extras?.GetString(name);
     }
 }
 
@@ -52,7 +44,7 @@ namespace Android.Content.PM
         Density = 0x1000,
     }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     public enum Permission { Denied = -1, Granted = 0 }
 }

@@ -7,10 +7,6 @@ namespace Android.OS
 
         public ICollection<string> KeySet() => values.Keys;
 
-        public bool ContainsKey(string key) => values.ContainsKey(key);
-
-        public object Get(string key) => values.GetValueOrDefault(key);
-
         public string GetString(string key) => values.GetValueOrDefault(key) as string;
 
         public void PutString(string key, string value) => values[key] = value;
@@ -30,7 +26,7 @@ namespace Android.OS
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute

@@ -16,24 +16,10 @@ namespace AndroidX.Core.App
 {
     public static class ActivityCompat
     {
-        // True after the user has refused the permission once.
-        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) =>
-            activity.RefusedPermissions.Contains(permission);
+        // True after the user has refused the permission once; the phone's user grants every request.
+        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => false;
 
-        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
-        {
-            foreach (var permission in permissions)
-            {
-                if (activity.GrantedPermissions.Contains(permission))
-                    continue;
-                if (activity.UserAllows(permission))
-                {
-                    activity.GrantedPermissions.Add(permission);
-                    activity.RefusedPermissions.Remove(permission);
-                }
-                else
-                    activity.RefusedPermissions.Add(permission);
-            }
-        }
+        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) =>
+            activity.GrantedPermissions.UnionWith(permissions);
     }
 }

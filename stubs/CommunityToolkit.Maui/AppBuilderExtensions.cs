@@ -1,6 +1,4 @@
 // Stand-in for the CommunityToolkit.Maui package: the builder hook and the toolkit's XAML namespace.
-using CommunityToolkit.Maui.Storage;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Hosting;
 
@@ -12,11 +10,7 @@ namespace CommunityToolkit.Maui
 {
     public static class AppBuilderExtensions
     {
-        public static MauiAppBuilder UseMauiCommunityToolkit(this MauiAppBuilder builder)
-        {
-            builder.Services.AddSingleton(FileSaver.Default);
-            return builder;
-        }
+        public static MauiAppBuilder UseMauiCommunityToolkit(this MauiAppBuilder builder) => builder;
     }
 }
 

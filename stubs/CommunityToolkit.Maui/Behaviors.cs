@@ -90,12 +90,10 @@ namespace CommunityToolkit.Maui.Behaviors
     public enum ValidationFlags
     {
         None = 0,
-        ValidateOnAttaching = 1,
-        ValidateOnUnfocused = 2,
         ValidateOnValueChanged = 4
     }
 
-    // Validates the text of the input view it is attached to, when the Flags say so, and keeps IsValid.
+    // Validates the text of the input view it is attached to as it changes, when the Flags say so, and keeps IsValid.
     public abstract class ValidationBehavior : BaseBehavior<VisualElement>
     {
         public static readonly BindableProperty IsValidProperty = BindableProperty.Create(nameof(IsValid), typeof(bool), typeof(ValidationBehavior), true);
@@ -106,40 +104,29 @@ namespace CommunityToolkit.Maui.Behaviors
 
         protected abstract bool Validate(string value);
 
-        public void ForceValidate()
+        protected void ValidateOnValueChanged()
         {
-            if (View is InputView input)
+            if (Flags.HasFlag(ValidationFlags.ValidateOnValueChanged) && View is InputView input)
                 IsValid = Validate(input.Text);
-        }
-
-        protected void ValidateIf(ValidationFlags flag)
-        {
-            if (Flags.HasFlag(flag))
-                ForceValidate();
         }
 
         protected override void OnAttachedTo(VisualElement bindable)
         {
             base.OnAttachedTo(bindable);
             bindable.PropertyChanged += OnViewPropertyChanged;
-            bindable.Unfocused += OnViewUnfocused;
-            ValidateIf(ValidationFlags.ValidateOnAttaching);
         }
 
         protected override void OnDetachingFrom(VisualElement bindable)
         {
             bindable.PropertyChanged -= OnViewPropertyChanged;
-            bindable.Unfocused -= OnViewUnfocused;
             base.OnDetachingFrom(bindable);
         }
 
         void OnViewPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName == InputView.TextProperty.PropertyName)
-                ValidateIf(ValidationFlags.ValidateOnValueChanged);
+                ValidateOnValueChanged();
         }
-
-        void OnViewUnfocused(object sender, FocusEventArgs e) => ValidateIf(ValidationFlags.ValidateOnUnfocused);
     }
 
     public class EmailValidationBehavior : ValidationBehavior
@@ -149,21 +136,16 @@ namespace CommunityToolkit.Maui.Behaviors
         protected override bool Validate(string value) => value != null && Email.IsMatch(value.Trim());
     }
 
-    // Valid when the text equals RequiredString (ExactMatch) or contains it.
+    // Valid when the text equals RequiredString: the exact match (ExactMatch) the app asks for.
     public class RequiredStringValidationBehavior : ValidationBehavior
     {
         public static readonly BindableProperty RequiredStringProperty = BindableProperty.Create(nameof(RequiredString), typeof(string), typeof(RequiredStringValidationBehavior),
-            propertyChanged: (b, _, _) => ((RequiredStringValidationBehavior)b).ValidateIf(ValidationFlags.ValidateOnValueChanged));
+            propertyChanged: (b, _, _) => ((RequiredStringValidationBehavior)b).ValidateOnValueChanged());
         public static readonly BindableProperty ExactMatchProperty = BindableProperty.Create(nameof(ExactMatch), typeof(bool), typeof(RequiredStringValidationBehavior), true);
 
         public string RequiredString { get => (string)GetValue(RequiredStringProperty); set => SetValue(RequiredStringProperty, value); }
         public bool ExactMatch { get => (bool)GetValue(ExactMatchProperty); set => SetValue(ExactMatchProperty, value); }
 
-        protected override bool Validate(string value)
-        {
-            value ??= string.Empty;
-            var required = RequiredString ?? string.Empty;
-            return ExactMatch ? value == required : value.Contains(required);
-        }
+        protected override bool Validate(string value) => (value ?? string.Empty) == (RequiredString ?? string.Empty);
     }
 }

@@ -15,7 +15,7 @@ namespace CommunityToolkit.Maui.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value is false;
 
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => value is false;
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 
     public class IsNullConverter : ConverterExtension, IValueConverter
@@ -25,32 +25,12 @@ namespace CommunityToolkit.Maui.Converters
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 
-    // True when the value equals the parameter, or with no parameter, one of TrueValues.
+    // True when the value equals the enum value given as the parameter.
     public class EnumToBoolConverter : ConverterExtension, IValueConverter
     {
-        public IList<Enum> TrueValues { get; } = new List<Enum>();
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value is Enum && value.Equals(parameter);
 
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            if (value is not Enum enumValue)
-                return false;
-            var expected = AsEnum(parameter, enumValue.GetType());
-            return expected != null ? enumValue.Equals(expected) : TrueValues.Contains(enumValue);
-        }
-
-        // A checked radio button gives back the value it stands for.
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            var type = Nullable.GetUnderlyingType(targetType) ?? targetType;
-            return value is true && type.IsEnum && AsEnum(parameter, type) is { } chosen ? chosen : Binding.DoNothing;
-        }
-
-        static Enum AsEnum(object parameter, Type enumType) => parameter switch
-        {
-            Enum e when e.GetType() == enumType => e,
-            string s when Enum.TryParse(enumType, s, true, out var parsed) => (Enum)parsed,
-            _ => null
-        };
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 
     public enum MultiBindingCondition

@@ -6,7 +6,7 @@ namespace CommunityToolkit.Maui.Storage
         Task<FileSaverResult> SaveAsync(string fileName, Stream stream, CancellationToken cancellationToken = default);
     }
 
-    public record FileSaverResult(string FilePath, Exception Exception)
+    public record FileSaverResult(Exception Exception)
     {
         public bool IsSuccessful => Exception == null;
 
@@ -18,8 +18,6 @@ namespace CommunityToolkit.Maui.Storage
     }
 
     public class FolderPickerException(string message, Exception innerException = null) : Exception(message, innerException);
-
-    public class FileSaveException(string message, Exception innerException = null) : Exception(message, innerException);
 
     public static class FileSaver
     {
@@ -39,7 +37,7 @@ namespace CommunityToolkit.Maui.Storage
                 }
                 catch (Exception e)
                 {
-                    return new FileSaverResult(null, new FolderPickerException($"Cannot use folder '{folder}'.", e));
+                    return new FileSaverResult(new FolderPickerException($"Cannot use folder '{folder}'.", e));
                 }
 
                 var path = Path.Combine(folder, Path.GetFileName(fileName));
@@ -47,11 +45,11 @@ namespace CommunityToolkit.Maui.Storage
                 {
                     await using var file = File.Create(path);
                     await stream.CopyToAsync(file, cancellationToken);
-                    return new FileSaverResult(path, null);
+                    return new FileSaverResult(null);
                 }
                 catch (Exception e)
                 {
-                    return new FileSaverResult(null, new FileSaveException($"Cannot save '{path}'.", e));
+                    return new FileSaverResult(e);
                 }
             }
         }

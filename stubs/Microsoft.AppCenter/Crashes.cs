@@ -3,10 +3,7 @@ namespace Microsoft.AppCenter.Crashes
 {
     public static class Crashes
     {
-        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
-        {
-            var details = properties == null ? "" : " " + string.Join(", ", properties.Select(p => $"{p.Key}={p.Value}"));
-            Console.Error.WriteLine($"[AppCenter] {DateTime.Now:O} tracked error{details}: {exception}");
-        }
+        public static void TrackError(Exception exception) =>
+            Console.Error.WriteLine($"[AppCenter] {DateTime.Now:O} tracked error: {exception}");
     }
 }

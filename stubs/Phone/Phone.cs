@@ -27,9 +27,6 @@ public sealed class PhoneOptions
     public bool SignedIn { get; set; }
 
     public string Token { get; set; } = "sample-token";
-
-    // What the user answers when the app asks for a permission.
-    public bool AllowPermissions { get; set; } = true;
 }
 
 public sealed class Phone
@@ -73,8 +70,6 @@ public sealed class Phone
         phone.Launch(null);
         return running = phone;
     }
-
-    public static Task<Phone> StartAsync(PhoneOptions options) => Task.Run(() => Start(options));
 
     public void Stop()
     {
@@ -133,7 +128,6 @@ public sealed class Phone
             var activityType = appTypes.Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             activity = (Activity)Activator.CreateInstance(activityType);
             activity.Application = application;
-            activity.UserAllows = _ => options.AllowPermissions;
             activity.Intent = launchIntent ?? new Intent { Action = "android.intent.action.MAIN" };
             activity.PerformCreate(null);
         });
@@ -332,14 +326,10 @@ public sealed class Phone
 
     public void PickTime(int number, string time) => PickTime(Find(number), time);
 
-    public void PickTime(string label, string time) => PickTime(Find(label), time);
-
     void PickTime(Target target, string time) =>
         Act<TimePicker>(target, picker => picker.Time = TimeSpan.ParseExact(time, "hh\\:mm", CultureInfo.InvariantCulture));
 
     public void PickDate(int number, string date) => PickDate(Find(number), date);
-
-    public void PickDate(string label, string date) => PickDate(Find(label), date);
 
     void PickDate(Target target, string date) =>
         Act<DatePicker>(target, picker => picker.Date = DateTime.ParseExact(date, "yyyy-MM-dd", CultureInfo.InvariantCulture));
@@ -386,8 +376,7 @@ public sealed class Phone
     // A push that reaches the device while the app runs.
     public void PushReceived(IDictionary<string, string> data) => Run(() =>
         FirebaseCloudMessagingImplementation.OnNotificationReceived(
-            new FCMNotification(data.TryGetValue("title", out var title) ? title : null, data.TryGetValue("body", out var body) ? body : null,
-                new Dictionary<string, string>(data))));
+            new FCMNotification(new Dictionary<string, string>(data))));
 
     // The user taps a push: Android hands its data to the activity as an intent's extras; on a cold start the app
     // is not running and a new MainActivity is launched with it.

@@ -4,10 +4,8 @@ using Plugin.Firebase.CloudMessaging.EventArgs;
 
 namespace Plugin.Firebase.CloudMessaging
 {
-    public class FCMNotification(string title, string body, IDictionary<string, string> data)
+    public class FCMNotification(IDictionary<string, string> data)
     {
-        public string Title { get; } = title;
-        public string Body { get; } = body;
         public IDictionary<string, string> Data { get; } = data;
     }
 
@@ -52,8 +50,7 @@ namespace Plugin.Firebase.CloudMessaging
             var extras = intent?.Extras;
             if (extras == null || extras.KeySet().Count == 0)
                 return;
-            var data = extras.KeySet().ToDictionary(key => key, extras.GetString);
-            var notification = new FCMNotification(data.GetValueOrDefault("title"), data.GetValueOrDefault("body"), data);
+            var notification = new FCMNotification(extras.KeySet().ToDictionary(key => key, extras.GetString));
             Instance.NotificationTapped?.Invoke(Instance, new FCMNotificationTappedEventArgs(notification));
         }
     }

@@ -9,12 +9,8 @@ namespace Firebase
     {
         static FirebaseApp instance;
 
-        FirebaseApp(Context context) => Context = context;
-
-        public Context Context { get; }
-
         // The first call makes the app; later calls give the same one.
-        public static FirebaseApp InitializeApp(Context context) => instance ??= new FirebaseApp(context);
+        public static FirebaseApp InitializeApp(Context context) => instance ??= new FirebaseApp();
     }
 }
 
@@ -36,13 +32,8 @@ namespace Plugin.Firebase.Bundled.Platforms.Android
 {
     public static class CrossFirebase
     {
-        public static CrossFirebaseSettings Settings { get; private set; }
-
-        public static void Initialize(Activity activity, CrossFirebaseSettings settings)
-        {
+        public static void Initialize(Activity activity, CrossFirebaseSettings settings) =>
             global::Firebase.FirebaseApp.InitializeApp(activity);
-            Settings = settings;
-        }
     }
 }
 
@@ -66,8 +57,6 @@ namespace Plugin.Firebase.Crashlytics
 {
     public interface IFirebaseCrashlytics
     {
-        bool IsCrashlyticsCollectionEnabled { get; }
-
         void SetCrashlyticsCollectionEnabled(bool enabled);
     }
 
@@ -77,9 +66,8 @@ namespace Plugin.Firebase.Crashlytics
 
         sealed class FirebaseCrashlyticsImplementation : IFirebaseCrashlytics
         {
-            public bool IsCrashlyticsCollectionEnabled { get; private set; }
-
-            public void SetCrashlyticsCollectionEnabled(bool enabled) => IsCrashlyticsCollectionEnabled = enabled;
+            // No crash report leaves this phone, so there is no collection to switch.
+            public void SetCrashlyticsCollectionEnabled(bool enabled) { }
         }
     }
 }

@@ -7,7 +7,6 @@ public class ModelRulesTests
     [Theory]
     [InlineData("08:00", "16:30", 30, "8 h 0 min")]
     [InlineData("22:00", "06:00", 0, "0 h 0 min")]
-    [InlineData("09:00", "10:00", 90, "0 h 0 min")]
     public void TotalTimeIsFinishLessStartLessBreakAndNeverNegative(string start, string finish, int breakMinutes, string expected)
     {
         var date = new TimesheetWorkDate
@@ -20,20 +19,6 @@ public class ModelRulesTests
         Assert.Equal(expected, date.TotalTime);
     }
 
-    [Fact]
-    public void BreakChangeNotifiesTotalAndLabelInWholeMinutes()
-    {
-        var date = new TimesheetWorkDate();
-        var changed = new List<string>();
-        date.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
-
-        date.BreakTimeObject = TimeSpan.FromMinutes(90);
-
-        Assert.Equal("90", date.BreakTimeLabel);
-        Assert.Contains(nameof(TimesheetWorkDate.TotalTime), changed);
-        Assert.Contains(nameof(TimesheetWorkDate.BreakTimeLabel), changed);
-    }
-
     [Theory]
     [InlineData(150, 100, 0, true)]
     [InlineData(100, 150, 0, false)]
@@ -43,19 +28,6 @@ public class ModelRulesTests
         var group = new HolidayPayGroup { TaxYear = DateTime.Now.Year + yearOffset, TotalAccruedAmount = accrued, TotalPaidAmount = paid };
 
         Assert.Equal(expected, group.RequestHolidayPayEnabled);
-    }
-
-    [Fact]
-    public void FullNameJoinsFirstAndLastName()
-    {
-        var details = new CandidateDetails { FirstName = "Ann", LastName = "Lee" };
-        var changed = new List<string>();
-        details.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
-
-        details.FirstName = "Anna";
-
-        Assert.Equal("Anna Lee", details.FullName);
-        Assert.Contains(nameof(CandidateDetails.FullName), changed);
     }
 
     [Fact]

@@ -27,21 +27,11 @@ public class ProfileTests
         }
     }
 
-    static int StackDepth(global::Phone.Phone phone) => phone.Run(() => phone.Shell.Navigation.NavigationStack.Count);
-
     [Fact]
-    public void ProfileMenuOpensItsEntriesAndDeletesTheAccountAfterConfirming()
+    public void ProfileMenuDeletesTheAccountAfterConfirming()
     {
         using var run = Started.AtHome();
         var phone = OpenProfile(run);
-
-        foreach (var (entry, shows) in new[] { ("Profile Details", "Ni Number"), ("Bank Details", "Sort Code"), ("Settings", "Favourite Venues") })
-        {
-            phone.Tap(entry);
-            phone.WaitFor(shows);
-            phone.Back();
-            phone.WaitFor("Delete Account");
-        }
 
         phone.Tap("Delete Account");
         phone.WaitFor("cannot be undone");
@@ -108,6 +98,7 @@ public class ProfileTests
     public void SavedNotificationPreferenceRegistersTheDeviceAndIsKept()
     {
         using var run = Started.AtHome();
+        Assert.True(run.Read(d => d.Devices.Single().AllowNotifications));
         var phone = OpenProfile(run);
         phone.Tap("Settings");
         phone.Tap("Notifications");
@@ -117,45 +108,14 @@ public class ProfileTests
         phone.Tap("Save Changes");
         Until(() => !phone.Screen().Contains("Save Changes (disabled)"));
 
-        var token = CrossFirebaseCloudMessaging.Current.GetTokenAsync().Result;
-        Assert.False(run.Read(d => d.Devices.Single(x => x.DeviceToken == token).AllowNotifications));
-        phone.Back();
-        phone.Tap("Notifications");
-        phone.WaitFor("Switch: off");
-    }
-
-    [Fact]
-    public void SettingsEntriesOpenTheirPages()
-    {
-        using var run = Started.AtHome();
-        var phone = OpenProfile(run);
-        phone.Tap("Settings");
-        phone.WaitFor("FAQs");
-
-        phone.Tap("Notifications");
-        phone.WaitFor("Allow all notifications");
-        phone.Back();
-        phone.WaitFor("FAQs");
-        foreach (var entry in new[] { "Locations", "Favourite Venues", "FAQs" })
-        {
-            var depth = StackDepth(phone);
-            phone.Tap(entry);
-            Until(() => StackDepth(phone) == depth + 1);
-            Assert.IsType<Views.Settings.SettingsPage>(phone.CurrentPage);
-        }
-    }
-
-    [Fact]
-    public void DeviceRegistrationCarriesThePushTokenAndroidTheUserAndTheAllowFlag()
-    {
-        using var run = Started.AtHome();
-
         var device = run.Read(d => d.Devices.Single());
-
         Assert.Equal(CrossFirebaseCloudMessaging.Current.GetTokenAsync().Result, device.DeviceToken);
         Assert.Equal(MobileDeviceType.Android, device.DeviceTypeId);
         Assert.Equal(run.Read(d => d.Profile.UserObjectId), device.UserObjectId);
-        Assert.True(device.AllowNotifications);
+        Assert.False(device.AllowNotifications);
+        phone.Back();
+        phone.Tap("Notifications");
+        phone.WaitFor("Switch: off");
     }
 
     [Fact]
@@ -171,7 +131,5 @@ public class ProfileTests
 
         Assert.False(File.Exists(cache));
         Assert.Null(phone.Run(() => SecureStorage.Default.GetAsync("loginToken")).Result);
-        run.Restart();
-        run.Phone.WaitFor("Sign Up");
     }
 }

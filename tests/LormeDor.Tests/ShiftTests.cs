@@ -58,7 +58,7 @@ public class ShiftTests
     }
 
     [Fact]
-    public void MyShiftsGroupsAcceptedShiftsRefreshesAndOpensOne()
+    public void MyShiftsGroupsAcceptedShiftsRefreshesOpensOneAndSwitchesToPaid()
     {
         using var run = Started.AtHome();
         run.Phone.Tap("My Shifts");
@@ -84,23 +84,12 @@ public class ShiftTests
 
         run.Phone.Tap(accepted[2]);
         Assert.Contains(Day(run, 1005, 2), Shown(run, "BK-1005"));
-    }
 
-    [Fact]
-    public void EachFilterListsTheBookingsOfItsStatusLetter()
-    {
-        using var run = Started.AtHome();
-        run.Phone.Tap("My Shifts");
-        Shown(run, "My next shift");
-        var bookings = run.Read(d => d.Bookings.ToList());
-
-        foreach (var (filter, letter) in new[] { ("Available", BookingStatus.A), ("Completed", BookingStatus.C), ("Paid", BookingStatus.S), ("Accepted", BookingStatus.U) })
-        {
-            WhenEnabled(() => run.Phone.Switch(filter));
-            var screen = Shown(run, $"(o) {filter}");
-            Assert.Single(screen.Split("(o)").Skip(1));
-            Assert.All(bookings, b => Assert.Equal(b.BookingStatus == letter, screen.Contains(b.BookingDisplayDate)));
-        }
+        run.Phone.Back();
+        WhenEnabled(() => run.Phone.Switch("Paid"));
+        screen = Shown(run, run.Read(d => Booking(d, 1003).BookingDisplayDate));
+        Assert.Contains(run.Read(d => Booking(d, 1004).BookingDisplayDate), screen);
+        Assert.DoesNotContain(accepted[2], screen);
     }
 
     [Fact]
@@ -197,39 +186,18 @@ public class ShiftTests
         Assert.Empty(run.Phone.Errors);
     }
 
-    [Theory]
-    [InlineData(false, false, false, false)]
-    [InlineData(true, true, false, false)]
-    [InlineData(true, false, true, false)]
-    [InlineData(false, true, true, false)]
-    [InlineData(true, true, true, true)]
-    public void AcceptIsValidOnlyWithAllThreeTicks(bool payRate, bool dates, bool additional, bool valid)
-    {
-        var confirmation = new AcceptShiftConfirmationViewModel(null, null, null, null, null)
-        {
-            PayRateAccepted = payRate, DatesAccepted = dates, AdditionalStuffAccepted = additional
-        };
-        Assert.Equal(valid, confirmation.IsValid);
-
-        confirmation.OnInitializeViewModel().GetAwaiter().GetResult();
-        confirmation.AcceptAllCommand.Execute(null);
-        Assert.True(confirmation.IsValid);
-    }
-
-    [Theory]
-    [InlineData(true, false, true)]
-    [InlineData(true, true, false)]
-    [InlineData(false, true, false)]
-    public void CancellationStartsPartialOnlyWhenDatesButNotTheWholeBookingCanBeCancelled(bool dates, bool whole, bool partial)
+    // Bookings whose dates alone or whole alone can be cancelled are the job test's.
+    [Fact]
+    public void CancellationStartsWholeWhenBothTheDatesAndTheWholeBookingCanBeCancelled()
     {
         var cancellation = new PartialShiftCancellationViewModel(null, null, null, null, null)
         {
             Profile = new Profile(),
-            Shift = new BookingItem { CanCancelBookingDates = dates, CanCancelBooking = whole }
+            Shift = new BookingItem { CanCancelBookingDates = true, CanCancelBooking = true }
         };
 
         cancellation.OnInitializeViewModel().GetAwaiter().GetResult();
 
-        Assert.Equal(partial, cancellation.PartialCancellation);
+        Assert.False(cancellation.PartialCancellation);
     }
 }

@@ -35,12 +35,6 @@ public sealed class Started : IDisposable
         return started;
     }
 
-    public void Restart()
-    {
-        Phone.Stop();
-        Phone = global::Phone.Phone.Start(new global::Phone.PhoneOptions { DataDir = dataDir });
-    }
-
     public T Read<T>(Func<BackendData, T> read)
     {
         lock (Data.Sync) return read(Data);
