@@ -166,7 +166,6 @@ namespace LormeDor.ViewModels
             finally
             {
                 IsBusy = false;
-                _wasFirstRefresh = false;
 
                 _semaphore.Release();
 
