@@ -28,18 +28,6 @@ public class ShiftTests
         }
     }
 
-    // The filters and the list are enabled again a moment after a load ends.
-    static void WhenEnabled(Action act)
-    {
-        var watch = System.Diagnostics.Stopwatch.StartNew();
-        while (true)
-        {
-            try { act(); return; }
-            catch (InvalidOperationException e) when (watch.Elapsed < TimeSpan.FromSeconds(5) && (e.Message.Contains("disabled") || e.Message.Contains("nothing to pull"))) { }
-            Thread.Sleep(100);
-        }
-    }
-
     [Fact]
     public void HomeGreetsListsAvailableShiftsRefreshesAndOpensOne()
     {
@@ -49,7 +37,7 @@ public class ShiftTests
         Assert.Contains("Alex!", screen);
 
         run.Read(d => Booking(d, 1002).BookingStatus = BookingStatus.A);
-        WhenEnabled(run.Phone.Refresh);
+        Started.WhenEnabled(run.Phone.Refresh);
         screen = Shown(run, "Northgate Warehouse");
         Assert.Contains("Shifts available for you", screen);
 
@@ -74,7 +62,7 @@ public class ShiftTests
         foreach (var id in new[] { 1003, 1004 })
         {
             run.Read(d => Booking(d, id).BookingStatus = BookingStatus.S);
-            WhenEnabled(run.Phone.Refresh);
+            Started.WhenEnabled(run.Phone.Refresh);
             screen = run.Phone.Screen();
             Assert.DoesNotContain(run.Read(d => Booking(d, id).BookingDisplayDate), screen);
         }
@@ -86,7 +74,7 @@ public class ShiftTests
         Assert.Contains(Day(run, 1005, 2), Shown(run, "BK-1005"));
 
         run.Phone.Back();
-        WhenEnabled(() => run.Phone.Switch("Paid"));
+        Started.WhenEnabled(() => run.Phone.Switch("Paid"));
         screen = Shown(run, run.Read(d => Booking(d, 1003).BookingDisplayDate));
         Assert.Contains(run.Read(d => Booking(d, 1004).BookingDisplayDate), screen);
         Assert.DoesNotContain(accepted[2], screen);

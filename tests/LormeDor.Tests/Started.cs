@@ -35,6 +35,18 @@ public sealed class Started : IDisposable
         return started;
     }
 
+    // The filters and the list are enabled again a moment after a load ends.
+    public static void WhenEnabled(Action act)
+    {
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (true)
+        {
+            try { act(); return; }
+            catch (InvalidOperationException e) when (watch.Elapsed < TimeSpan.FromSeconds(5) && (e.Message.Contains("disabled") || e.Message.Contains("nothing to pull"))) { }
+            Thread.Sleep(100);
+        }
+    }
+
     public T Read<T>(Func<BackendData, T> read)
     {
         lock (Data.Sync) return read(Data);

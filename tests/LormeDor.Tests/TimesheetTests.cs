@@ -40,11 +40,11 @@ public class TimesheetTests
         foreach (var hours in new[] { 17m, 18m })
         {
             run.Read(d => d.Timesheets.Single(t => t.BookingId == 1006).TotalHours = hours);
-            run.Phone.Refresh();
+            Started.WhenEnabled(run.Phone.Refresh);
             run.Phone.WaitFor($"{hours} h, ");
         }
 
-        run.Phone.Tap("Paid");
+        Started.WhenEnabled(() => run.Phone.Tap("Paid"));
         var paid = Dates(run, TimesheetStatus.S);
         run.Phone.WaitFor(paid[0]);
         screen = run.Phone.Screen();
