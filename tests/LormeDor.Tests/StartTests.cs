@@ -43,8 +43,7 @@ public class StartTests
 
         run.Phone.Tap("My Shifts");
         run.Phone.WaitFor("My next shift");
-        run.Phone.Screen();
-        run.Phone.Tap("Available");
+        Started.WhenEnabled(() => run.Phone.Tap("Available"));
         var screen = run.Phone.WaitFor("Riverside Conference Centre");
         Assert.DoesNotContain("Changed Venue", screen);
 
