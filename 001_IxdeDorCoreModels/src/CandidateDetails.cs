@@ -32,7 +32,7 @@ public partial class CandidateDetails : ObservableObject
     private string title;
 
     /// <summary>
-    /// Setting FirstName also notifies FullName so bound views refresh it.
+    /// Setting FirstName or LastName also notifies FullName so bound views refresh it.
     /// </summary>
     [ObservableProperty]
     [NotifyPropertyChangedFor(nameof(FullName))]
@@ -42,6 +42,7 @@ public partial class CandidateDetails : ObservableObject
     private string middleName;
 
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(FullName))]
     private string lastName;
 
     [ObservableProperty]
