@@ -35,7 +35,8 @@ public partial class AppShell : Shell
                         // unanimated.
                         Dispatcher.Dispatch(() =>
                         {
-                            for (int i = 0; i < tab.CurrentItem.Navigation.NavigationStack.Count - 1; i++)
+                            // The count is taken once, as each pop shortens the stack.
+                            for (int i = 0, pushed = tab.CurrentItem.Navigation.NavigationStack.Count - 1; i < pushed; i++)
                             {
                                 tab.CurrentItem.Navigation.PopAsync(false);
                             }

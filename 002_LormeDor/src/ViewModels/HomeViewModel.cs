@@ -138,12 +138,11 @@ namespace LormeDor.ViewModels
             if (query != null && query.Any())
             {
                 query.TryGetValue("updateRequired", out var _updateRequired);
-                // Only a boolean "updateRequired" value starts a notification sync; its true or
-                // false value is not checked.
+                // Only a boolean "updateRequired" that is true starts a notification sync.
                 if (_updateRequired is bool)
                 {
                     bool updateRequired = (bool)_updateRequired;
-                    await this.RunDataCall(async () => await DataService.SyncNotifications());
+                    if (updateRequired) await this.RunDataCall(async () => await DataService.SyncNotifications());
                 }
             }
         }

@@ -43,6 +43,8 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
         if (!IsDataLoaded | forceUpdate)
         {
             PresentationType = BookingStatus.U;
+            // Cleared so FilterShifts loads even when Accepted is already the current filter.
+            _currentFilter = null;
             await FilterShifts(PresentationType);
             IsDataLoaded = true;
         }
@@ -185,13 +187,24 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
 
     /// <summary>
     /// The interface method returns void, so this is async void. It reloads only when
-    /// updateRequired is a bool and a filter has already been chosen.
+    /// updateRequired is true and a filter has already been chosen, under the semaphore that the
+    /// filter and the pull take, so it cannot overwrite a newer list.
     /// </summary>
     public async void ApplyQueryAttributes(IDictionary<string, object> query)
     {
         if (query != null && query.Any())
-            if (query.TryGetValue("updateRequired", out var updateRequired) && updateRequired is bool shouldRefresh)
-                if (_currentFilter != null)
-                    await UpdatedShifts(_currentFilter.Value, CancellationToken.None);
+            if (query.TryGetValue("updateRequired", out var updateRequired) && updateRequired is bool shouldRefresh && shouldRefresh)
+            {
+                await _semaphore.WaitAsync();
+                try
+                {
+                    if (_currentFilter != null)
+                        await UpdatedShifts(_currentFilter.Value, CancellationToken.None);
+                }
+                finally
+                {
+                    _semaphore.Release();
+                }
+            }
     }
 }

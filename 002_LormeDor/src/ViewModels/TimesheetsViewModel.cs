@@ -49,8 +49,8 @@ namespace LormeDor.ViewModels
             if (!IsDataLoaded | forceUpdate)
             {
                 PresentationType = TimesheetStatus.P;
-                // FilterTimesheets returns early when Waiting is already the current filter, so a
-                // forced reload with that filter fetches nothing here.
+                // Cleared so FilterTimesheets loads even when Waiting is already the current filter.
+                _currentFilter = null;
                 await FilterTimesheets(PresentationType);
 
                 IsDataLoaded = true;
@@ -196,18 +196,26 @@ namespace LormeDor.ViewModels
             }
         }
         /// <summary>
-        /// Only an "updateRequired" entry holding a bool triggers a reload, and its value is
-        /// ignored. The reload skips the semaphore and cannot be cancelled.
+        /// Only an "updateRequired" entry holding true triggers a reload. It waits for the
+        /// semaphore, so a filter switch or pull cannot be overwritten by it, and cannot be cancelled.
         /// </summary>
         public async void ApplyQueryAttributes(IDictionary<string, object> query)
         {
             if (query != null && query.Any())
             {
-                if (query.TryGetValue("updateRequired", out var param) && param is bool)
+                if (query.TryGetValue("updateRequired", out var param) && param is true)
                 {
-                    if (_currentFilter != null)
+                    await _semaphore.WaitAsync();
+                    try
                     {
-                        await UpdatedTimesheets(_currentFilter.Value, CancellationToken.None);
+                        if (_currentFilter != null)
+                        {
+                            await UpdatedTimesheets(_currentFilter.Value, CancellationToken.None);
+                        }
+                    }
+                    finally
+                    {
+                        _semaphore.Release();
                     }
                 }
             }
