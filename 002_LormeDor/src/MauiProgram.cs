@@ -109,9 +109,9 @@ public static class MauiProgram
 
     private static async void Current_NotificationReceived(object sender, FCMNotificationReceivedEventArgs e)
     {
-        // Runs on whatever thread raises the event and needs a current shell page; a null shell or
-        // page throws inside async void.
-        if (Shell.Current.CurrentPage.BindingContext is ViewModels.BaseViewModel viewModel)
+        // Runs on whatever thread raises the event; with no shell or page yet there is no count to
+        // update.
+        if (Shell.Current?.CurrentPage?.BindingContext is ViewModels.BaseViewModel viewModel)
         {
             await viewModel.UpdateNewNotificationsCount();
         }
@@ -122,25 +122,25 @@ public static class MauiProgram
         if (e.Notification.Data != null)
         {
             // ActionType and RecordId are checked, but NotificationId is read without a check; if
-            // it is missing, or any value fails to parse, this throws outside the try block.
+            // it is missing, or any value fails to parse, the error is tracked and nothing opens.
             if (e.Notification.Data.Any(x => x.Key.Equals("ActionType")))
             {
                 if (e.Notification.Data.Any(x => x.Key.Equals("RecordId")))
                 {
-                    var notificationData = new NotificationData
-                    {
-                        ActionType = Enum.Parse<ActionType>(e.Notification.Data["ActionType"]),
-                        RecordId = int.Parse(e.Notification.Data["RecordId"]),
-                        NotificationId = long.Parse(e.Notification.Data["NotificationId"])
-                    };
-
-                    // Both ids are saved before navigation so a page opened later, such as after a
-                    // cold start, can read them.
-                    Preferences.Set("shiftPushNotification", notificationData.RecordId);
-                    Preferences.Set("pushNotification", notificationData.NotificationId);
-
                     try
                     {
+                        var notificationData = new NotificationData
+                        {
+                            ActionType = Enum.Parse<ActionType>(e.Notification.Data["ActionType"]),
+                            RecordId = int.Parse(e.Notification.Data["RecordId"]),
+                            NotificationId = long.Parse(e.Notification.Data["NotificationId"])
+                        };
+
+                        // Both ids are saved before navigation so a page opened later, such as after
+                        // a cold start, can read them.
+                        Preferences.Set("shiftPushNotification", notificationData.RecordId);
+                        Preferences.Set("pushNotification", notificationData.NotificationId);
+
                         //if app is running
                         if (Shell.Current?.CurrentItem?.Route == "mainPage")
                         {

@@ -37,9 +37,9 @@ static class Routes
             if (!accepted && !Anonymous.Any(a => path.StartsWith(BackendHost.Prefix + a)))
             {
                 context.Response.StatusCode = 401;
-                context.Response.ContentType = "application/json";
-                var message = token == null ? "No access token was sent." : "The access token is not accepted.";
-                await context.Response.WriteAsync(JsonConvert.SerializeObject(Fail<BaseResponse>(message), BackendData.Json));
+                // As an authentication layer answers: plain text, not a response model.
+                context.Response.ContentType = "text/plain";
+                await context.Response.WriteAsync(token == null ? "No access token was sent." : "The access token is not accepted.");
                 return;
             }
             await next();

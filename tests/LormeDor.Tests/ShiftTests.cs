@@ -162,6 +162,8 @@ public class ShiftTests
         Assert.True(run.Read(d => d.Notifications.Single(n => n.NotificationId == 9005).IsRead));
         run.Phone.Back();
         Assert.DoesNotContain("Shift Details", Shown(run, "Home*"));
+        run.Phone.PushTapped(new Dictionary<string, string> { ["ActionType"] = "ShiftAcceptRequest", ["RecordId"] = "1002" });
+        Assert.DoesNotContain("Shift Details", Shown(run, "Home*"));
 
         run.Phone.PushTapped(new Dictionary<string, string> { ["ActionType"] = "ShiftConfirmed", ["RecordId"] = "1004", ["NotificationId"] = "9002" }, coldStart: true);
         ShownWithout(run, "BK-1004", "went wrong");

@@ -22,6 +22,9 @@ public class StartTests
         var available = run.Read(d => d.Bookings.Where(b => b.BookingStatus == IxdeDor.Core.Models.BookingStatus.A).Select(b => b.ClientName).ToList());
         Assert.NotEmpty(available);
         Assert.All(available, name => Assert.Contains(name, screen));
+        // Home asks for each permission the app has not been granted; the phone's user grants it.
+        Assert.Superset(new HashSet<string> { Android.Manifest.Permission.ReadExternalStorage, Android.Manifest.Permission.Camera, Android.Manifest.Permission.PostNotifications },
+            run.Phone.Run(() => Microsoft.Maui.ApplicationModel.Platform.CurrentActivity.GrantedPermissions.ToHashSet()));
     }
 
     [Fact]

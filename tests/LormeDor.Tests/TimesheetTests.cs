@@ -27,7 +27,8 @@ public class TimesheetTests
     [Fact]
     public void MyTimesheetsListsPendingByDefaultEveryPullReloadsThenPaidAndTapOpensDetails()
     {
-        using var run = Started.AtHome();
+        using var run = Started.SignedIn(d => d.Timesheets.Single(t => t.BookingId == 1007).WorkDates.Clear());
+        run.Phone.WaitFor("Home");
         run.Phone.Tap("My Timesheets");
 
         var pending = Dates(run, TimesheetStatus.P);
@@ -55,6 +56,7 @@ public class TimesheetTests
         screen = run.Phone.WaitFor("BK-1007");
         Assert.Contains("Pay Rate  £12.00  Estimated Total Pay  £72.00  Status  Paid", screen);
         Assert.DoesNotContain("Change Hours", screen);
+        Assert.Empty(run.Phone.Errors);
     }
 
     [Fact]

@@ -76,8 +76,9 @@ namespace LormeDor.Services
                 FileName = fileName
             };
             streamContent.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
-            // This overwrites the previous line, so every upload is sent as image/png.
-            streamContent.Headers.ContentType = new MediaTypeHeaderValue("image/png");
+            // A .png file is sent as image/png, any other picture as image/jpeg.
+            if (Path.GetExtension(fileName).Equals(".png", StringComparison.OrdinalIgnoreCase))
+                streamContent.Headers.ContentType = new MediaTypeHeaderValue("image/png");
             formContent.Add(streamContent);
             var httpClient = await GetHttpClientAsync(true);
             var response = await httpClient.PostAsync(requestUrl, formContent);
@@ -230,18 +231,18 @@ namespace LormeDor.Services
 
         private async Task<TModel> GetResponseContent<TModel>(HttpResponseMessage response, CancellationToken cancellationToken)
         {
+            // The status is checked before the body is read, so a 401 whose body is not JSON still
+            // leads to the token renewal.
+            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            {
+                throw new UnauthorizedAccessException();
+            }
             var responseContent = await response.Content.ReadAsStringAsync(cancellationToken);
             var jsonSettings = new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.None
             };
             var responseModel = JsonConvert.DeserializeObject<TModel>(responseContent, jsonSettings);
-            // The body is deserialized before the status check, so a non-JSON 401 body throws a
-            // JSON error here instead of UnauthorizedAccessException.
-            if (response.StatusCode == HttpStatusCode.Unauthorized)
-            {
-                throw new UnauthorizedAccessException();
-            }
             return responseModel;
         }
     }

@@ -91,6 +91,7 @@ public class LocalStorage : ILocalStorage
                 case BookingStatus.U: result.Bookings = _acceptedBookings.FindAll().ToList(); break;
                 case BookingStatus.S: result.Bookings = _paidBookings.FindAll().ToList(); break;
                 case BookingStatus.C: result.Bookings = _completedBookings.FindAll().ToList(); break;
+                case BookingStatus.F: result.Bookings = _canceledBookings.FindAll().ToList(); break;
                 default: result.Bookings = _availableBookings.FindAll().ToList(); break;
             }
             // The badge count comes from MAUI Preferences and reads as 0 when the key was never
@@ -426,12 +427,13 @@ public class LocalStorage : ILocalStorage
         {
             switch (oldShift.BookingStatus)
             {
-                // Errors from these deletes are not caught here and reach the caller.
-                case BookingStatus.U: _acceptedBookings.Delete(oldShift.BookingId); break;
-                case BookingStatus.S: _paidBookings.Delete(oldShift.BookingId); break;
-                case BookingStatus.C: _completedBookings.Delete(oldShift.BookingId); break;
-                case BookingStatus.F: _canceledBookings.Delete(oldShift.BookingId); break;
-                default: _availableBookings.Delete(oldShift.BookingId); break;
+                // Errors from these deletes are not caught here and reach the caller. The documents
+                // are matched on BookingId, as GetBookingItem found them, not on the stored id.
+                case BookingStatus.U: _acceptedBookings.DeleteMany(x => x.BookingId == oldShift.BookingId); break;
+                case BookingStatus.S: _paidBookings.DeleteMany(x => x.BookingId == oldShift.BookingId); break;
+                case BookingStatus.C: _completedBookings.DeleteMany(x => x.BookingId == oldShift.BookingId); break;
+                case BookingStatus.F: _canceledBookings.DeleteMany(x => x.BookingId == oldShift.BookingId); break;
+                default: _availableBookings.DeleteMany(x => x.BookingId == oldShift.BookingId); break;
             }
         }
 

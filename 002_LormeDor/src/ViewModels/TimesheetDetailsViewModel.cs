@@ -46,9 +46,9 @@ public partial class TimesheetDetailsViewModel(
         if (shift != null)
         {
             Shift = shift;
-            if (Shift.WorkDates != null)
+            if (Shift.WorkDates?.Count > 0)
             {
-                // With a single date, the same item gets both flags.
+                // With a single date, the same item gets both flags; an empty list has none.
                 Shift.WorkDates.FirstOrDefault()!.IsFirst = true;
                 Shift.WorkDates.LastOrDefault()!.IsLast = true;
             }

@@ -62,7 +62,10 @@ namespace LormeDor.Platforms.Services
                 return false;
             }
 
-            return true;
+            // Not granted and no explanation due, as on the first launch: the permission is asked
+            // for, and its answer arrives later, as above.
+            ActivityCompat.RequestPermissions(activity, new string[] { Manifest.Permission.ReadExternalStorage, Manifest.Permission.WriteExternalStorage }, 1);
+            return false;
         }
 
         public async Task<bool> CheckCameraPermissions()
@@ -89,7 +92,8 @@ namespace LormeDor.Platforms.Services
                 return false;
             }
 
-            return true;
+            ActivityCompat.RequestPermissions(activity, new string[] { Manifest.Permission.Camera }, 1);
+            return false;
         }
 
         public async Task<bool> CheckNotificationsPermissions()
@@ -118,7 +122,8 @@ namespace LormeDor.Platforms.Services
                 return false;
             }
 
-            return true;
+            ActivityCompat.RequestPermissions(activity, new string[] { Manifest.Permission.PostNotifications }, 1);
+            return false;
         }
     }
 }
