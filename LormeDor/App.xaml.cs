@@ -1,3 +1,4 @@
+using LormeDor.Common;
 using LormeDor.Views;
 using LormeDor.Views.Auth.SignUp;
 using LormeDor.Views.Notifications;
@@ -64,19 +65,19 @@ public partial class App : Application
     {
         // A route starting with "//" is absolute and replaces the whole navigation stack; the "/"
         // routes below push onto it.
-        Routing.RegisterRoute("//preloadPage", typeof(PreloadPage));
-        Routing.RegisterRoute("/profilePage", typeof(ProfilePage));
-        Routing.RegisterRoute("/signUpPage", typeof(SignUpPage));
-        Routing.RegisterRoute("/profileDetailsPage", typeof(ProfileDetailsPage));
-        Routing.RegisterRoute("/bankDetailsPage", typeof(BankDetailsPage));
-        Routing.RegisterRoute("/notificationsPage", typeof(NotificationsPage));
-        Routing.RegisterRoute("/notificationsPreferencesPage", typeof(NotificationsPreferencesPage));
-        Routing.RegisterRoute("/settingsPage", typeof(SettingsPage));
+        Routing.RegisterRoute(NavigationKeys.PreLoad, typeof(PreloadPage));
+        Routing.RegisterRoute(NavigationKeys.Profile, typeof(ProfilePage));
+        Routing.RegisterRoute(NavigationKeys.SignUp, typeof(SignUpPage));
+        Routing.RegisterRoute(NavigationKeys.ProfileDetails, typeof(ProfileDetailsPage));
+        Routing.RegisterRoute(NavigationKeys.BankDetails, typeof(BankDetailsPage));
+        Routing.RegisterRoute(NavigationKeys.Notifications, typeof(NotificationsPage));
+        Routing.RegisterRoute(NavigationKeys.NotificationsPreferences, typeof(NotificationsPreferencesPage));
+        Routing.RegisterRoute(NavigationKeys.Settings, typeof(SettingsPage));
         // Registers the same route and type a second time.
-        Routing.RegisterRoute("/bankDetailsPage", typeof(BankDetailsPage));
-        Routing.RegisterRoute("/shiftDetailsPage", typeof(ShiftDetailsPage));
-        Routing.RegisterRoute("/notificationDetailsPage", typeof(NotificationDetailsPage));
-        Routing.RegisterRoute("/timesheetDetailsPage", typeof(TimesheetDetailsPage));
+        Routing.RegisterRoute(NavigationKeys.BankDetails, typeof(BankDetailsPage));
+        Routing.RegisterRoute(NavigationKeys.ShiftDetails, typeof(ShiftDetailsPage));
+        Routing.RegisterRoute(NavigationKeys.NotificationDetails, typeof(NotificationDetailsPage));
+        Routing.RegisterRoute(NavigationKeys.TimesheetDetails, typeof(TimesheetDetailsPage));
     }
 
 }

@@ -1,4 +1,5 @@
 using CommunityToolkit.Maui;
+using LormeDor.Common;
 using LormeDor.Platforms.Services;
 using LormeDor.Services;
 using LormeDor.ViewModels;
@@ -138,8 +139,8 @@ public static class MauiProgram
 
                         // Both ids are saved before navigation so a page opened later, such as after
                         // a cold start, can read them.
-                        Preferences.Set("shiftPushNotification", notificationData.RecordId);
-                        Preferences.Set("pushNotification", notificationData.NotificationId);
+                        Preferences.Set(Keys.ShiftPushNotification, notificationData.RecordId);
+                        Preferences.Set(Keys.PushNotification, notificationData.NotificationId);
 
                         //if app is running
                         if (Shell.Current?.CurrentItem?.Route == "mainPage")
@@ -156,7 +157,7 @@ public static class MauiProgram
                             {
                                 // The returned task is not awaited, so a navigation failure is not
                                 // caught by this try block.
-                                Shell.Current.GoToAsync($"/shiftDetailsPage?Id={notificationData.RecordId}&OpenedFromNotification=true");
+                                Shell.Current.GoToAsync($"{NavigationKeys.ShiftDetails}?Id={notificationData.RecordId}&OpenedFromNotification=true");
                             }
                         }
                     }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using LormeDor.Common;
 using Microsoft.Identity.Client;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
@@ -56,7 +57,7 @@ namespace LormeDor.Services
                 string returnString = "";
                 // The token is read from the "loginToken" secure-storage key, the same key the
                 // retry path writes after renewal.
-                var result = await SecureStorage.Default.GetAsync("loginToken");
+                var result = await SecureStorage.Default.GetAsync(Keys.Token);
                 if (!string.IsNullOrEmpty(result))
                 {
                     returnString = result;
@@ -194,7 +195,7 @@ namespace LormeDor.Services
                         {
                             throw new TokenExpiredException();
                         }
-                        await SecureStorage.Default.SetAsync("loginToken", result.AccessToken);
+                        await SecureStorage.Default.SetAsync(Keys.Token, result.AccessToken);
                         // The client is rebuilt so the new token from secure storage is placed in
                         // its Authorization header.
                         client = await GetHttpClientAsync();

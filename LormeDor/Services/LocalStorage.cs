@@ -1,5 +1,6 @@
 using IxdeDor.Core.Models;
 using LiteDB;
+using LormeDor.Common;
 using Microsoft.AppCenter.Crashes;
 
 namespace LormeDor.Services;
@@ -96,7 +97,7 @@ public class LocalStorage : ILocalStorage
             }
             // The badge count comes from MAUI Preferences and reads as 0 when the key was never
             // set.
-            result.NewNotificationsCount = Preferences.Get("NewNotificationsCount", 0);
+            result.NewNotificationsCount = Preferences.Get(Keys.NewNotificationsCount, 0);
         }
         catch (Exception e)
         {
@@ -469,7 +470,7 @@ public class LocalStorage : ILocalStorage
                 case TimesheetStatus.S: result.Timesheets = _paidTimesheets.FindAll().ToList(); break;
                 default: result.Timesheets = _pendingTimesheets.FindAll().ToList(); break;
             }
-            result.NewNotificationsCount = Preferences.Get("NewNotificationsCount", 0);
+            result.NewNotificationsCount = Preferences.Get(Keys.NewNotificationsCount, 0);
         }
         catch (Exception e)
         {

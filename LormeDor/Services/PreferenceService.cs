@@ -1,3 +1,4 @@
+using LormeDor.Common;
 using LormeDor.Services;
 
 namespace LormeDor.Services
@@ -23,11 +24,11 @@ namespace LormeDor.Services
             get
             {
                 // Notifications count as allowed until the user turns them off.
-                return Preferences.Get("allowNotifications", true);
+                return Preferences.Get(Keys.AllowNotifications, true);
             }
             set
             {
-                Preferences.Set("allowNotifications", value);
+                Preferences.Set(Keys.AllowNotifications, value);
             }
         }
     }

@@ -1,4 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
+using LormeDor.Common;
 using LormeDor.Services;
 
 namespace LormeDor.ViewModels
@@ -29,14 +30,14 @@ namespace LormeDor.ViewModels
             // stays on this screen.
             if (authResult?.AccessToken is { } token)
             {
-                await SecureStorage.Default.SetAsync("loginToken", token);
+                await SecureStorage.Default.SetAsync(Keys.Token, token);
 
                 if (Application.Current is not null)
                 {
                     // The "//" route makes the preload page the new root, so Back cannot return to
                     // sign-in.
                     await Application.Current.Dispatcher.DispatchAsync(
-                        async () => { await Shell.Current.GoToAsync("//preloadPage", true); });
+                        async () => { await Shell.Current.GoToAsync(NavigationKeys.PreLoad, true); });
                 }
             }
         }
@@ -49,7 +50,7 @@ namespace LormeDor.ViewModels
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
                     //this goes directly to "/signUpPage" without going to LoginPage first. The user will come "back" to LoginPage by default if he doesn't SignUp.
-                    await Shell.Current.GoToAsync("/signUpPage");
+                    await Shell.Current.GoToAsync(NavigationKeys.SignUp);
                 });
             }
         }

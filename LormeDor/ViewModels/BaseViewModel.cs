@@ -2,6 +2,7 @@ using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Helpers;
 using LormeDor.Services;
 using LormeDor.Views.Popups;
@@ -35,10 +36,10 @@ public partial class BaseViewModel : ObservableObject
     /// </summary>
     public int NewNotificationsCount
     {
-        get => Preferences.Get("NewNotificationsCount", 0);
+        get => Preferences.Get(Keys.NewNotificationsCount, 0);
         set
         {
-            Preferences.Set("NewNotificationsCount", value);
+            Preferences.Set(Keys.NewNotificationsCount, value);
             OnPropertyChanged();
         }
     }
@@ -71,7 +72,7 @@ public partial class BaseViewModel : ObservableObject
 
     public async Task<bool> IsUserLoggedIn()
     {
-        var token = await SecureStorage.Default.GetAsync("loginToken");
+        var token = await SecureStorage.Default.GetAsync(Keys.Token);
         return !string.IsNullOrEmpty(token);
     }
 
@@ -159,8 +160,8 @@ public partial class BaseViewModel : ObservableObject
                 // Calls still running when the token was dropped fail the same way; one sign-out
                 // is enough.
                 if (!await IsUserLoggedIn()) break;
-                SecureStorage.Default.Remove("loginToken");
-                await NavigateTo("///authPage");
+                SecureStorage.Default.Remove(Keys.Token);
+                await NavigateTo(NavigationKeys.Authorization);
                 await ShowMessage("Session Expired", "Your session has expired. Please log in again.");
                 break;
             default:
@@ -211,8 +212,8 @@ public partial class BaseViewModel : ObservableObject
     private Task NavigateBack() => NavigateTo("..");
 
     [RelayCommand]
-    private Task OpenProfile() => NavigateTo("/profilePage");
+    private Task OpenProfile() => NavigateTo(NavigationKeys.Profile);
 
     [RelayCommand]
-    private Task OpenNotifications() => NavigateTo("/notificationsPage");
+    private Task OpenNotifications() => NavigateTo(NavigationKeys.Notifications);
 }

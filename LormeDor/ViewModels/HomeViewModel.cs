@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Services;
 using LormeDor.Views;
 using Microsoft.Maui.Controls;
@@ -61,7 +62,7 @@ namespace LormeDor.ViewModels
                 // running.
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
-                    await Shell.Current.GoToAsync($"/shiftDetailsPage?Id={param.BookingId}");
+                    await Shell.Current.GoToAsync($"{NavigationKeys.ShiftDetails}?Id={param.BookingId}");
                 });
             }
         }
@@ -108,7 +109,7 @@ namespace LormeDor.ViewModels
         private async Task CheckPushNotificationShift() {
             // A zero is read as "no shift id stored", so a shift with id 0 can never be opened
             // from here.
-            int shiftNotificationId = Preferences.Get("shiftPushNotification", default(int));
+            int shiftNotificationId = Preferences.Get(Keys.ShiftPushNotification, default(int));
 
             if (shiftNotificationId != default(int)) {
                 
@@ -116,7 +117,7 @@ namespace LormeDor.ViewModels
                 { 
                     await Application.Current.Dispatcher.DispatchAsync(async () =>
                     {
-                        await Shell.Current.GoToAsync($"/shiftDetailsPage?Id={shiftNotificationId}&OpenedFromNotification=true");
+                        await Shell.Current.GoToAsync($"{NavigationKeys.ShiftDetails}?Id={shiftNotificationId}&OpenedFromNotification=true");
                     });
                 }
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using LormeDor.Common;
 using LormeDor.Services;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -43,7 +44,7 @@ namespace LormeDor.ViewModels
                     {
                         // The "///" route replaces the whole navigation stack, so Back cannot lead
                         // into the signed-in pages.
-                        await Shell.Current.GoToAsync("///authPage");
+                        await Shell.Current.GoToAsync(NavigationKeys.Authorization);
                     });
                 }
                 IsBusy = false;
@@ -60,7 +61,7 @@ namespace LormeDor.ViewModels
                     await Application.Current.Dispatcher.DispatchAsync(async () =>
                     {
                         // Home clears the preload page from the stack once it opens.
-                        await Shell.Current.GoToAsync("//preloadPage");
+                        await Shell.Current.GoToAsync(NavigationKeys.PreLoad);
                     });
                 }
             } else
@@ -69,7 +70,7 @@ namespace LormeDor.ViewModels
                 {
                     await Application.Current.Dispatcher.DispatchAsync(async () =>
                     {
-                        await Shell.Current.GoToAsync("///authPage");
+                        await Shell.Current.GoToAsync(NavigationKeys.Authorization);
                     });
                 }
             }

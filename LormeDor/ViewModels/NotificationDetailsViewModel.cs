@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Services;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
@@ -50,7 +51,7 @@ namespace LormeDor.ViewModels
                         {
                             // The notice's RecordId becomes the Id query value of the shift
                             // details route.
-                            await Shell.Current.GoToAsync($"/shiftDetailsPage?Id={jsonData.RecordId}");
+                            await Shell.Current.GoToAsync($"{NavigationKeys.ShiftDetails}?Id={jsonData.RecordId}");
                         });
                     }
                 }

@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Services;
 
 namespace LormeDor.ViewModels;
@@ -48,7 +49,7 @@ public partial class NotificationsViewModel(
             }
         }
 
-        await NavigateTo("/notificationDetailsPage", new Dictionary<string, object> { ["Notification"] = notification });
+        await NavigateTo(NavigationKeys.NotificationDetails, new Dictionary<string, object> { ["Notification"] = notification });
     }
 
     [RelayCommand]

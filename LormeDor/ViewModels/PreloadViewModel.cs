@@ -1,3 +1,4 @@
+using LormeDor.Common;
 using LormeDor.Services;
 
 namespace LormeDor.ViewModels;
@@ -24,6 +25,6 @@ public partial class PreloadViewModel(
 
         // A token refused during the sync has already sent the user to sign-in.
         if (await IsUserLoggedIn())
-            await NavigateTo("///mainPage/home");
+            await NavigateTo(NavigationKeys.Main);
     }
 }

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Services;
 
 namespace LormeDor.ViewModels;
@@ -29,10 +30,10 @@ public partial class ProfileViewModel(
         switch (item?.Type)
         {
             case MenuItemType.Profile:
-                await NavigateTo("/profileDetailsPage");
+                await NavigateTo(NavigationKeys.ProfileDetails);
                 break;
             case MenuItemType.PaymentMethods:
-                await NavigateTo("/bankDetailsPage");
+                await NavigateTo(NavigationKeys.BankDetails);
                 break;
             case MenuItemType.LogOut:
                 await LogOut();
@@ -44,16 +45,16 @@ public partial class ProfileViewModel(
     }
 
     [RelayCommand]
-    private Task OpenSettings() => NavigateTo("/settingsPage");
+    private Task OpenSettings() => NavigateTo(NavigationKeys.Settings);
 
     private async Task LogOut()
     {
         IsBusy = true;
         await AuthenticationService.SignOutAsync();
-        SecureStorage.Default.Remove("loginToken");
+        SecureStorage.Default.Remove(Keys.Token);
         DataService.ClearData();
         IsBusy = false;
-        await NavigateTo("///authPage");
+        await NavigateTo(NavigationKeys.Authorization);
     }
 
     private async Task DeleteAccount()

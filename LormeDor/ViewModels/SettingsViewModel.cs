@@ -1,4 +1,5 @@
 using CommunityToolkit.Maui.Core.Extensions;
+using LormeDor.Common;
 using LormeDor.Services;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -32,7 +33,7 @@ namespace LormeDor.ViewModels
                 {
                     // Navigation is dispatched onto the UI thread. Awaiting DispatchAsync keeps
                     // the command running until GoToAsync finishes.
-                    await Shell.Current.GoToAsync("/securityPage");
+                    await Shell.Current.GoToAsync(NavigationKeys.Security);
                 });
         }
 
@@ -43,7 +44,7 @@ namespace LormeDor.ViewModels
             if(Application.Current != null)
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
-                    await Shell.Current.GoToAsync("/notificationsPreferencesPage");
+                    await Shell.Current.GoToAsync(NavigationKeys.NotificationsPreferences);
                 });
         }
 
@@ -53,7 +54,7 @@ namespace LormeDor.ViewModels
             if(Application.Current != null)
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
-                    await Shell.Current.GoToAsync("/settingsPage");
+                    await Shell.Current.GoToAsync(NavigationKeys.Settings);
                 });
         }
         [RelayCommand]
@@ -62,7 +63,7 @@ namespace LormeDor.ViewModels
             if(Application.Current != null)
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
-                    await Shell.Current.GoToAsync("/settingsPage");
+                    await Shell.Current.GoToAsync(NavigationKeys.Settings);
                 });
         }
         [RelayCommand]
@@ -71,7 +72,7 @@ namespace LormeDor.ViewModels
             if(Application.Current != null)
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
-                    await Shell.Current.GoToAsync("/settingsPage");
+                    await Shell.Current.GoToAsync(NavigationKeys.Settings);
                 });
         }
     }

@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Services;
 using LormeDor.Views.Popups.Sheets;
 
@@ -56,7 +57,7 @@ public partial class ShiftDetailsViewModel : BaseViewModel
 
         // A tapped push leaves its shift id behind (MauiProgram), which Home reopens until this
         // page has shown that shift.
-        var pushShiftId = Preferences.Get("shiftPushNotification", default(int));
+        var pushShiftId = Preferences.Get(Keys.ShiftPushNotification, default(int));
         if (pushShiftId != default && pushShiftId == Id)
             await ClearPushNotification();
 
@@ -67,12 +68,12 @@ public partial class ShiftDetailsViewModel : BaseViewModel
 
     private async Task ClearPushNotification()
     {
-        Preferences.Remove("shiftPushNotification");
+        Preferences.Remove(Keys.ShiftPushNotification);
 
-        long notificationId = Preferences.Get("pushNotification", default(long));
+        long notificationId = Preferences.Get(Keys.PushNotification, default(long));
         if (notificationId == default) return;
 
-        Preferences.Remove("pushNotification");
+        Preferences.Remove(Keys.PushNotification);
         var result = await RunDataCall(() => ApiService.MarkAllAsRead(notificationId), false);
         if (result?.IsSuccessful == true) SetNewNotificationsCount(result.UnreadPushNotificationsCount);
     }

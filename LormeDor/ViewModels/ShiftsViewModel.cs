@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Services;
 using LormeDor.Tools;
 using Microsoft.AppCenter.Crashes;
@@ -100,7 +101,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
     {
         if (Application.Current != null)
             await Application.Current.Dispatcher.DispatchAsync(async () =>
-                await Shell.Current.GoToAsync($"/shiftDetailsPage?Id={param.BookingId}"));
+                await Shell.Current.GoToAsync($"{NavigationKeys.ShiftDetails}?Id={param.BookingId}"));
     }
 
     [RelayCommand]

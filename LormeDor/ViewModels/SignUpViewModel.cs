@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Maui.Views;
 using IxdeDor.Core.Models;
+using LormeDor.Common;
 using LormeDor.Helpers;
 using LormeDor.Services;
 using LormeDor.Views.Popups;
@@ -171,14 +172,14 @@ public partial class SignUpViewModel(
         if (loginToken != null)
         {
             // Any code reading the token must use this same key.
-            await SecureStorage.Default.SetAsync("loginToken", loginToken);
+            await SecureStorage.Default.SetAsync(Keys.Token, loginToken);
             if (Application.Current != null)
             {
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
                     // The "//" prefix makes this an absolute route, so the sign-up pages are not
                     // left on the back stack.
-                    await Shell.Current.GoToAsync("//preloadPage");
+                    await Shell.Current.GoToAsync(NavigationKeys.PreLoad);
                 });
             }
         }

@@ -9,6 +9,7 @@ using CommunityToolkit.Mvvm.Input;
 
 using IxdeDor.Core.Models;
 
+using LormeDor.Common;
 using LormeDor.Services;
 
 namespace LormeDor.ViewModels
@@ -126,7 +127,7 @@ namespace LormeDor.ViewModels
             if (Application.Current != null)
                 await Application.Current.Dispatcher.DispatchAsync(async () =>
                 {
-                    await Shell.Current.GoToAsync($"/timesheetDetailsPage?Id={param.BookingId}");
+                    await Shell.Current.GoToAsync($"{NavigationKeys.TimesheetDetails}?Id={param.BookingId}");
                 });
         }
 
