@@ -57,8 +57,7 @@ public partial class App : Application
 
     private void SetCultureInfo()
     {
-        var cultureInfo = new CultureInfo("en-GB");
-        CultureInfo.DefaultThreadCurrentCulture = cultureInfo;
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-GB");
     }
 
     private void SetupRoutes()

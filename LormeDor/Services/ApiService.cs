@@ -27,32 +27,26 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<BookingsResponse> GetBookingsByFilter(CancellationToken cancellationToken, string filter = null)
     {
-        var result = await ProcessRequest<BookingsParams, BookingsResponse>
+        return await ProcessRequest<BookingsParams, BookingsResponse>
             ("bookings/by-filter", HttpMethod.Post, cancellationToken,  new BookingsParams
             {
                 BookingType = filter
             });
-
-        return result;
     }
 
     public async Task<PayHistoryResponse> GetPayHistoryData(int weeks = 10)
     {
-        PayHistoryResponse result = await ProcessRequest<PayHistoryParams, PayHistoryResponse>
+        return await ProcessRequest<PayHistoryParams, PayHistoryResponse>
             ("pay-history/pay", HttpMethod.Post, CancellationToken.None, new PayHistoryParams
             {
                 Weeks = weeks
             });
-
-        return result;
     }
 
     public async Task<ProfileResponse> GetProfileData()
     {
-        var result = await ProcessRequest<ProfileResponse>
+        return await ProcessRequest<ProfileResponse>
             ("profile", HttpMethod.Get);
-
-        return result;
     }
 
     /// <summary>
@@ -61,45 +55,35 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<BaseResponse> DownloadPayHistoryItem(int payslipId, Action<HttpContent> fileDownloadCallback)
     {
-        var result = await base.ProcessRequest<BaseResponse>
+        return await base.ProcessRequest<BaseResponse>
             ($"pay-history/pay/{payslipId}/download", HttpMethod.Get, CancellationToken.None, false, fileDownloadCallback);
-         
-        return result;
     }
 
     public async Task<ProfileResponse> UpdateProfileData(UpdateProfileParams requestParams)
     {
-        var result = await ProcessRequest<UpdateProfileParams, ProfileResponse>
+        return await ProcessRequest<UpdateProfileParams, ProfileResponse>
             ("profile/update", HttpMethod.Put, CancellationToken.None, requestParams);
-
-        return result;
     }
 
     public async Task<HolidayPayHistoryResponse> GetHolidayPayHistoryData(int taxYear)
     {
-        var result = await ProcessRequest<HolidayPayParams, HolidayPayHistoryResponse>
+        return await ProcessRequest<HolidayPayParams, HolidayPayHistoryResponse>
             ("pay-history/holiday-pay", HttpMethod.Post, CancellationToken.None, new HolidayPayParams
             {
                 TaxYear = taxYear,
             });
-
-        return result;
     }
 
     public async Task<VerificationResponse> VerifyUser(VerifyUserParams verifyUserParams)
     {
-        var result = await  ProcessRequest<VerifyUserParams, VerificationResponse>
+        return await  ProcessRequest<VerifyUserParams, VerificationResponse>
             ("account/verify-user", HttpMethod.Post, CancellationToken.None, verifyUserParams);
-
-        return result;
     }
 
     public async Task<BaseResponse> CreatePassword(CreatePasswordParams createPasswordParams)
     {
-        var result = await ProcessRequest<CreatePasswordParams, BaseResponse>
+        return await ProcessRequest<CreatePasswordParams, BaseResponse>
             ("account/register-user", HttpMethod.Post, CancellationToken.None, createPasswordParams);
-
-        return result;
     }
 
     /// <summary>
@@ -108,13 +92,11 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<BaseResponse> RequestHolidayPay(DateTime now)
     {
-        var result = await ProcessRequest<RequestHolidayPayParams, BaseResponse>
+        return await ProcessRequest<RequestHolidayPayParams, BaseResponse>
             ("pay-history/holiday-pay-request", HttpMethod.Post, CancellationToken.None, new RequestHolidayPayParams
             {
                 RequestDate = now,
             });
-
-        return result;
     }
 
     /// <summary>
@@ -126,30 +108,24 @@ public class ApiService : BaseApiService, IApiService
         byte[] fileBytes = await File.ReadAllBytesAsync(filePath); // Convert file to bytes
         // filePath is passed along with the bytes, so the path is still needed after the file has
         // been read.
-        FileUploadResponse result = await UploadFile<FileUploadResponse>("profile/upload-photo", fileBytes, filePath);
-
-        return result;
+        return await UploadFile<FileUploadResponse>("profile/upload-photo", fileBytes, filePath);
     }
 
     public async Task<BaseResponse> RejectShift(int bookingId)
     {
-        var result = await this.ProcessRequest<BookingActionParams, BaseResponse>
+        return await this.ProcessRequest<BookingActionParams, BaseResponse>
             ("bookings/reject",  HttpMethod.Post, CancellationToken.None, new BookingActionParams {
                 BookingId = bookingId,
             });
-
-        return result;
     }
 
     public async Task<BaseResponse> AcceptShift(int bookingId)
     {
-        var result = await ProcessRequest<BookingActionParams, BaseResponse>
+        return await ProcessRequest<BookingActionParams, BaseResponse>
             ("bookings/accept", HttpMethod.Post, CancellationToken.None, new BookingActionParams
             {
                 BookingId = bookingId,
             });
-
-        return result;
     }
 
     /// <summary>
@@ -157,40 +133,32 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<BaseResponse> CancelShift(int bookingId, string reason)
     {
-        var result = await ProcessRequest<BookingActionParams, BaseResponse>
+        return await ProcessRequest<BookingActionParams, BaseResponse>
             ("bookings/cancel", HttpMethod.Post, CancellationToken.None, new BookingActionParams
             {
                 BookingId = bookingId,
                 CancelledReason = reason,
             });
-
-        return result;
     }
 
     public async Task<BaseResponse> DeleteAccount(string userObjectId)
     {
-        var result = await ProcessRequest<DeletionParams, BaseResponse>
+        return await ProcessRequest<DeletionParams, BaseResponse>
             ("account/remove-user", HttpMethod.Post, CancellationToken.None, new DeletionParams
             {
                 UserObjectId = userObjectId,
             });
-
-        return result;
     }
 
     public async Task<BaseResponse> RegisterDevice(DeviceRegistrationParams deviceRegistrationParams)
     {
-        var result = await ProcessRequest<DeviceRegistrationParams, BaseResponse>
+        return await ProcessRequest<DeviceRegistrationParams, BaseResponse>
             ("account/set-device", HttpMethod.Post, CancellationToken.None, deviceRegistrationParams);
-
-        return result;
     }
 
     public async Task<NotificationsResponse> GetNotifications()
     {
-        var result = await ProcessRequest<NotificationsResponse>("push-notifications", HttpMethod.Get);
-
-        return result;
+        return await ProcessRequest<NotificationsResponse>("push-notifications", HttpMethod.Get);
     }
 
     /// <summary>
@@ -199,27 +167,21 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<NotificationActionResponse> MarkAllAsRead(long? notificationId = null)
     {
-        var result = await ProcessRequest<NotificationActionParams, NotificationActionResponse>
+        return await ProcessRequest<NotificationActionParams, NotificationActionResponse>
             ("push-notifications/mark-as-read", HttpMethod.Post, CancellationToken.None, new NotificationActionParams
             {
                 NotificationId = notificationId
             });
-
-        return result;
     }
 
     public async Task<NotificationCountResponse> CountUnreadNotifications()
     {
-        var result = await ProcessRequest<NotificationCountResponse>("push-notifications/count-unread", HttpMethod.Get);
-        
-        return result;
+        return await ProcessRequest<NotificationCountResponse>("push-notifications/count-unread", HttpMethod.Get);
     }
 
     public async Task<BookingDetailsResponse> GetBookingDetails(int shiftId)
     {
-        var result = await ProcessRequest<BookingDetailsResponse>($"bookings/{shiftId}", HttpMethod.Get);
-
-        return result;
+        return await ProcessRequest<BookingDetailsResponse>($"bookings/{shiftId}", HttpMethod.Get);
     }
 
     /// <summary>
@@ -228,15 +190,13 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<BaseResponse> CancelShiftDates(IEnumerable<int> enumerable, int bookingId, string cancelledReason)
     {
-        var result = await ProcessRequest<DatesCancellationParams, BaseResponse>
+        return await ProcessRequest<DatesCancellationParams, BaseResponse>
             ("bookings/cancel-dates", HttpMethod.Post, CancellationToken.None, new DatesCancellationParams
             {
                 CancelledDateRecordIds = enumerable,
                 BookingId = bookingId,
                 CancelledReason = cancelledReason
             });
-
-        return result;
     }
 
     /// <summary>
@@ -244,13 +204,11 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<TimesheetsResponse> GetTimesheetsByFilter(CancellationToken cancellationToken, string filter = null)
     {
-        TimesheetsResponse result = await ProcessRequest<TimesheetsParams, TimesheetsResponse>
+        return await ProcessRequest<TimesheetsParams, TimesheetsResponse>
             ("timesheets/by-filter", HttpMethod.Post, cancellationToken, new TimesheetsParams
             {
                 TimesheetType = filter
             });
-
-        return result;
     }
 
     /// <summary>
@@ -258,23 +216,17 @@ public class ApiService : BaseApiService, IApiService
     /// </summary>
     public async Task<TimesheetDetailsResponse> GetTimesheetDetails(int bookingId)
     {
-        var result = await ProcessRequest<TimesheetDetailsResponse>($"timesheets/{bookingId}", HttpMethod.Get);
-
-        return result;
+        return await ProcessRequest<TimesheetDetailsResponse>($"timesheets/{bookingId}", HttpMethod.Get);
     }
 
     public async Task<TimesheetDetailsResponse> UpdateTimesheetHours(UpdateTimesheetHourParams requestParams)
     {
-        var result = await ProcessRequest<UpdateTimesheetHourParams, TimesheetDetailsResponse>
+        return await ProcessRequest<UpdateTimesheetHourParams, TimesheetDetailsResponse>
             ("timesheets/update-hours", HttpMethod.Post, CancellationToken.None, requestParams);
-
-        return result;
     }
 
     public async Task<ExpiryDocumentsResponse> GetCandidateExpiryDocuments()
     {
-        var result = await ProcessRequest<ExpiryDocumentsResponse>("candidate-document/expiry", HttpMethod.Get);
-
-        return result;
+        return await ProcessRequest<ExpiryDocumentsResponse>("candidate-document/expiry", HttpMethod.Get);
     }
 }

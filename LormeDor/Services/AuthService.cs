@@ -62,12 +62,10 @@ namespace LormeDor.Services
                 accounts = (await _authenticationClient.GetAccountsAsync()).ToList();
                 // ForceLogin makes the user enter credentials even if a browser session still
                 // exists.
-                var authResult = await _authenticationClient.AcquireTokenInteractive(_clientB2CSettings.Scopes)
+                return await _authenticationClient.AcquireTokenInteractive(_clientB2CSettings.Scopes)
                     .WithPrompt(Prompt.ForceLogin)
                     .WithParentActivityOrWindow(Platform.CurrentActivity)
                     .ExecuteAsync(cancellationToken);
-
-                return authResult;
             }
             catch (MsalClientException)
             {
@@ -86,10 +84,9 @@ namespace LormeDor.Services
                 // With no cached account this passes null, MSAL throws, and the catch below turns
                 // that into TokenExpiredException.
                 IAccount firstAccount = accounts.FirstOrDefault();
-                AuthenticationResult authResult = await _authenticationClient.AcquireTokenSilent(_clientB2CSettings.Scopes, firstAccount)
+                return await _authenticationClient.AcquireTokenSilent(_clientB2CSettings.Scopes, firstAccount)
                         .ExecuteAsync()
                         .ConfigureAwait(false);
-                return authResult;
             }
             catch (Exception)
             {

@@ -83,8 +83,7 @@ namespace LormeDor.Services
             formContent.Add(streamContent);
             var httpClient = await GetHttpClientAsync(true);
             var response = await httpClient.PostAsync(requestUrl, formContent);
-            var responseMessage = await GetResponseContent<TResponseModel>(response, CancellationToken.None);
-            return responseMessage;
+            return await GetResponseContent<TResponseModel>(response, CancellationToken.None);
         }
 
         public async Task<TResponseModel> ProcessRequest<TResponseModel>(string requestUrl,
@@ -243,8 +242,7 @@ namespace LormeDor.Services
             {
                 TypeNameHandling = TypeNameHandling.None
             };
-            var responseModel = JsonConvert.DeserializeObject<TModel>(responseContent, jsonSettings);
-            return responseModel;
+            return JsonConvert.DeserializeObject<TModel>(responseContent, jsonSettings);
         }
     }
 }

@@ -47,8 +47,7 @@ namespace LormeDor.Validators
             // Requires a lowercase letter, an uppercase letter, a digit and at least 6 characters,
             // with no '*'. For example, "Abc123" passes and "Abc12*3" fails.
             var regex = new Regex(@"^(?=.*[a-z])(?=.*[A-Z])(?=.*\d)[^*]{6,}$");
-            var match = regex.Match(args.NewTextValue);
-            IsValid = match.Success;
+            IsValid = regex.Match(args.NewTextValue).Success;
         }
     }
 }

@@ -138,13 +138,9 @@ namespace LormeDor.ViewModels
         {
             if (query != null && query.Any())
             {
-                query.TryGetValue("updateRequired", out var _updateRequired);
+                query.TryGetValue("updateRequired", out var updateRequired);
                 // Only a boolean "updateRequired" that is true starts a notification sync.
-                if (_updateRequired is bool)
-                {
-                    bool updateRequired = (bool)_updateRequired;
-                    if (updateRequired) await this.RunDataCall(async () => await DataService.SyncNotifications());
-                }
+                if (updateRequired is true) await this.RunDataCall(async () => await DataService.SyncNotifications());
             }
         }
     }

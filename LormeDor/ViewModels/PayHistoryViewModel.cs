@@ -104,8 +104,7 @@ public partial class PayHistoryViewModel : BaseViewModel
     {
         BaseResponse sendHolidayPayRequest = await RunDataCall(async () =>
         {
-            BaseResponse requestResponse = await ApiService.RequestHolidayPay(DateTime.Today);
-            return requestResponse;
+            return await ApiService.RequestHolidayPay(DateTime.Today);
         }, throwWhenNoData: false);
         // The popup shows only on an explicit success; a null or failed response shows nothing
         // here.

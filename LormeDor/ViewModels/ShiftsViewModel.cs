@@ -194,7 +194,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
     public async void ApplyQueryAttributes(IDictionary<string, object> query)
     {
         if (query != null && query.Any())
-            if (query.TryGetValue("updateRequired", out var updateRequired) && updateRequired is bool shouldRefresh && shouldRefresh)
+            if (query.TryGetValue("updateRequired", out var updateRequired) && updateRequired is true)
             {
                 await _semaphore.WaitAsync();
                 try

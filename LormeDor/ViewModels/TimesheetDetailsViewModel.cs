@@ -40,8 +40,7 @@ public partial class TimesheetDetailsViewModel(
         IsBusy = true;
         var shift = await RunDataCall<TimesheetItem>(async () =>
         {
-            var shift = await DataService.GetTimesheetItem(Id);
-            return shift;
+            return await DataService.GetTimesheetItem(Id);
         });
         if (shift != null)
         {
@@ -123,8 +122,7 @@ public partial class TimesheetDetailsViewModel(
 
         var saveResult = await RunDataCall<TimesheetDetailsResponse>(async () =>
         {
-            var saveResult = await ApiService.UpdateTimesheetHours(updateParams);
-            return saveResult;
+            return await ApiService.UpdateTimesheetHours(updateParams);
         });
 
         if (saveResult.IsSuccessful)

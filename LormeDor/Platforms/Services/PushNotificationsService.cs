@@ -15,9 +15,7 @@ namespace LormeDor.Platforms.Services
             // Ensures the Firebase messaging setup is valid before a token is requested, so token
             // retrieval follows the check.
             await CrossFirebaseCloudMessaging.Current.CheckIfValidAsync();
-            var token = await CrossFirebaseCloudMessaging.Current.GetTokenAsync();
-
-            return token;
+            return await CrossFirebaseCloudMessaging.Current.GetTokenAsync();
         }
 
         /// <summary>
