@@ -70,7 +70,7 @@ public static class MauiProgram
         builder.Services.CreateDataAccessServices();
         builder.Services.CreateClientApiServices();
         builder.Services.CreateHttpClient();
-        builder.Services.CreateMauiApppServices();
+        builder.Services.CreateMauiAppServices();
 
         // Profile Screen
         builder.Services.AddTransient<ProfilePage>();

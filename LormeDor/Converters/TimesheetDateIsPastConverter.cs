@@ -14,11 +14,11 @@ namespace LormeDor.Converters
             // with the local current time.
             if (value is TimesheetWorkDate booking)
             {
-                var bookingEndDate = booking.BookingDate;
+                var bookingStartDate = booking.BookingDate;
                 // Start hours and minutes are added to the date, e.g. date 3 March with 18 h and 0
                 // min gives 3 March 18:00.
-                bookingEndDate = bookingEndDate.AddHours(booking.StartTimeHours);
-                var bookingDateIsPast = bookingEndDate.AddMinutes(booking.StartTimeMinutes) < DateTime.Now;
+                bookingStartDate = bookingStartDate.AddHours(booking.StartTimeHours);
+                var bookingDateIsPast = bookingStartDate.AddMinutes(booking.StartTimeMinutes) < DateTime.Now;
 
                 if (bookingDateIsPast)
                 {

@@ -188,12 +188,12 @@ public class ApiService : BaseApiService, IApiService
     /// The sequence is assigned as it is and not copied here. A deferred query is enumerated only
     /// when the parameters are serialized, so its source must not change before then.
     /// </summary>
-    public async Task<BaseResponse> CancelShiftDates(IEnumerable<int> enumerable, int bookingId, string cancelledReason)
+    public async Task<BaseResponse> CancelShiftDates(IEnumerable<int> cancelledDateRecordIds, int bookingId, string cancelledReason)
     {
         return await ProcessRequest<DatesCancellationParams, BaseResponse>
             ("bookings/cancel-dates", HttpMethod.Post, CancellationToken.None, new DatesCancellationParams
             {
-                CancelledDateRecordIds = enumerable,
+                CancelledDateRecordIds = cancelledDateRecordIds,
                 BookingId = bookingId,
                 CancelledReason = cancelledReason
             });

@@ -112,7 +112,7 @@ namespace LormeDor.Services
         /// Cancels only the listed date ids within the given booking, with one reason applied to
         /// all of them.
         /// </summary>
-        Task<BaseResponse> CancelShiftDates(IEnumerable<int> enumerable, int bookingId, string cancelledReason);
+        Task<BaseResponse> CancelShiftDates(IEnumerable<int> cancelledDateRecordIds, int bookingId, string cancelledReason);
 
         Task<TimesheetsResponse> GetTimesheetsByFilter(CancellationToken cancellationToken, string filter = null);
 

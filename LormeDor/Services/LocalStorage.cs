@@ -487,27 +487,27 @@ public class LocalStorage : ILocalStorage
     /// </summary>
     public TimesheetItem GetTimesheetItem(int id)
     {
-        TimesheetItem TimesheetItem = null;
+        TimesheetItem timesheetItem = null;
 
         try
         {
             var pendingTimesheet = _pendingTimesheets.Find(x => x.BookingId == id).FirstOrDefault();
             if (pendingTimesheet != null)
             {
-                TimesheetItem = pendingTimesheet;
-                return TimesheetItem;
+                timesheetItem = pendingTimesheet;
+                return timesheetItem;
             }
             var approvedTimesheet = _approvedTimesheets.Find(x => x.BookingId == id).FirstOrDefault();
             if (approvedTimesheet != null)
             {
-                TimesheetItem = approvedTimesheet;
-                return TimesheetItem;
+                timesheetItem = approvedTimesheet;
+                return timesheetItem;
             }
             var paidTimesheet = _paidTimesheets.Find(x => x.BookingId == id).FirstOrDefault();
             if (paidTimesheet != null)
             {
-                TimesheetItem = paidTimesheet;
-                return TimesheetItem;
+                timesheetItem = paidTimesheet;
+                return timesheetItem;
             }
             
         }
@@ -516,7 +516,7 @@ public class LocalStorage : ILocalStorage
             Crashes.TrackError(e);
         }
 
-        return TimesheetItem;
+        return timesheetItem;
     }
 
     public void DropTimesheetData(TimesheetStatus filter)

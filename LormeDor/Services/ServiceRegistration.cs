@@ -39,7 +39,7 @@ public static class ServiceRegistration
     /// <summary>
     /// AuthPage, ProfilePage and ProfileViewModel are registered in MauiProgram.
     /// </summary>
-    public static IServiceCollection CreateMauiApppServices(this IServiceCollection services)
+    public static IServiceCollection CreateMauiAppServices(this IServiceCollection services)
     {
         services.AddSingleton<IPreferenceService, PreferenceService>();
         services.AddSingleton<IPushNotificationsService, PushNotificationsService>();

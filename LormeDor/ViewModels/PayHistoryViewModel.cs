@@ -130,7 +130,7 @@ public partial class PayHistoryViewModel : BaseViewModel
     }
 
     [RelayCommand]
-    private async Task DownLoadPayHistoryItem(int payslipId)
+    private async Task DownloadPayHistoryItem(int payslipId)
     {
         // When the storage check fails, the download ends with no message.
         bool hasPermission = await PermissionsService.CheckStoragePermissions();

@@ -20,7 +20,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
 
     [ObservableProperty] private bool isRadioButtonsActive;
     private CancellationTokenSource? _cts;
-    private bool _wasFirstRefresh;
+    private bool _refreshRunning;
     private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1);
 
     public ShiftsViewModel(IPreferenceService localSettingsService,
@@ -61,13 +61,13 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
 
             // The flag is set while a sync runs and cleared when it ends, so every pull syncs and
             // reloads.
-            if (_wasFirstRefresh)
+            if (_refreshRunning)
             {
-                _wasFirstRefresh = false;
+                _refreshRunning = false;
                 return;
             }
 
-            _wasFirstRefresh = true;
+            _refreshRunning = true;
             IsRadioButtonsActive = false;
             IsBusy = true;
             // The pull-to-refresh indicator is hidden at once, and IsBusy marks the running sync
@@ -89,7 +89,7 @@ public partial class ShiftsViewModel : BaseViewModel, IQueryAttributable
         finally
         {
             IsBusy = false;
-            _wasFirstRefresh = false;
+            _refreshRunning = false;
             _semaphore.Release();
             await Task.Delay(100);
             IsRadioButtonsActive = true;

@@ -59,7 +59,7 @@ namespace LormeDor.ViewModels
         }
 
         private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1);
-        private bool _wasFirstRefresh;
+        private bool _refreshRunning;
         [RelayCommand]
         async Task Refresh()
         {
@@ -69,13 +69,13 @@ namespace LormeDor.ViewModels
 
                 // The flag is set while a sync runs and cleared when it ends, so every pull syncs and
                 // reloads.
-                if (_wasFirstRefresh)
+                if (_refreshRunning)
                 {
-                    _wasFirstRefresh = false;
+                    _refreshRunning = false;
                     return;
                 }
 
-                _wasFirstRefresh = true;
+                _refreshRunning = true;
 
                 IsRadioButtonsActive = false;
 
@@ -109,7 +109,7 @@ namespace LormeDor.ViewModels
             finally
             {
                 IsBusy = false;
-                _wasFirstRefresh = false;
+                _refreshRunning = false;
 
                 _semaphore.Release();
 

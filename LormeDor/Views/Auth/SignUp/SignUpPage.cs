@@ -12,7 +12,7 @@ public partial class SignUpPage : BasePage
 
     void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
-        if (e.PropertyName.Equals("SelectedState"))
+        if (e.PropertyName.Equals(nameof(SignUpViewModel.SelectedState)))
         {
             if (ViewModel is SignUpViewModel vm)
             {
