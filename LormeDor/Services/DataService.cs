@@ -324,7 +324,7 @@ public class DataService : IDataService
     }
 
     /// <summary>
-    /// The drop is scoped to this status, so syncing New timesheets leaves Actioned and Approved
+    /// The drop is scoped to this status, so syncing Pending timesheets leaves Approved and Paid
     /// entries untouched.
     /// </summary>
     public async Task SyncTimesheets(TimesheetStatus filter)

@@ -50,7 +50,7 @@ namespace LormeDor.ViewModels
             if (!IsDataLoaded | forceUpdate)
             {
                 PresentationType = TimesheetStatus.P;
-                // Cleared so FilterTimesheets loads even when Waiting is already the current filter.
+                // Cleared so FilterTimesheets loads even when Pending is already the current filter.
                 _currentFilter = null;
                 await FilterTimesheets(PresentationType);
 

@@ -10,7 +10,7 @@ public partial class TimesheetDetailsPage : BasePage
     public TimesheetDetailsPage(TimesheetDetailsViewModel viewModel)
         : base(viewModel)
     {
-        // Builds the page from the markup file.
+        // Builds the page in code (TimesheetDetailsPage.Layout.cs).
         InitializeComponent();
     }
     #endregion
